@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class DelayActive : MonoBehaviour 
+{
+	public float DelayTime;
+
+	void OnEnable()
+	{
+		// Hides the object DelayTime seconds after each enable.
+		Invoke("SetActiveFalse", DelayTime);
+	}
+
+	void OnDisable()
+	{
+	}
+
+	private void SetActiveFalse()
+	{
+		this.gameObject.SetActive(false);
+	}
+}

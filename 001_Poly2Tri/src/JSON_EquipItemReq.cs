@@ -1,0 +1,17 @@
+public class JSON_EquipItemReq
+{
+    public string sessionid;
+    public int id;
+    public int equippos;
+
+    public JSON_EquipItemReq()
+    {
+    }
+
+    // 把请求报文对象变换为 Json 字符串，准备用HTTP发送
+    public string ToJson()
+    {
+        string strJson = LitJson.JsonMapper.ToJson(this);
+        return strJson;
+    }
+}

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Level objective that completes after iParam BlastDead triggers.
+/// </summary>
+public class MapTaskExplodeToDead : Task
+{
+    public int m_taskid;
+    public LevelTaskRe m_LevelTaskRe;
+
+    public override void Init()
+    {
+        m_taskid = Prop.Get<int>(TaskPropType.id);
+        m_LevelTaskRe = LevelTaskRe.Task_Process;
+
+        MapTaskCfgProp m_MTCfg = DataMgr.MapTaskCfgs.GetCfg(m_taskid);
+        m_taskProgress = m_MTCfg.Get<int>(MapTaskCfgPropType.iParam); ;
+        m_curProgress = 0;
+    }
+
+    public override void OnTriger(TaskTriger triger, System.Collections.Generic.List<object> args = null)
+    {
+        if (triger != TaskTriger.BlastDead)
+        { return; }
+
+        // Once complete, further triggers stop counting.
+        if (m_LevelTaskRe == LevelTaskRe.Task_Complete)
+        { return; }
+
+        m_curProgress++;
+        // With iParam 0 or less, the first trigger completes the objective.
+        if (m_curProgress >= m_taskProgress)
+        {
+            m_LevelTaskRe = LevelTaskRe.Task_Complete;
+        }
+
+        return;
+    }
+
+    public override int GetCurLevelTaskRe()
+    {
+        return (int)m_LevelTaskRe;
+    }
+}

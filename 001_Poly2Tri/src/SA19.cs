@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SA19 : Skill
+{
+	private float m_perAdd;
+
+	public override void Init()
+	{
+		float dataVal1 = m_skillCfgProp.Get<float>(SkillCfgPropType.xData1);
+		float dataVal2 = m_skillCfgProp.Get<float>(SkillCfgPropType.xData2);
+
+		int unitLv = m_unit.Prop.Get<int>(UnitPropType.curLevel);
+
+		// 计算当前总属性加成
+		m_perAdd = dataVal1 + (unitLv - 1) * dataVal2;
+	}
+
+	public override void OnEvent(GameEvent type, Unit attacker, Unit beDamageUnit, ref float damage, int flag = 0,
+		List<object> args = null)
+	{
+		if (type == GameEvent.GameCalcScore)
+		{
+			if (BattleUI.Instance)
+			{
+				// Runs on every GameCalcScore event. Score becomes score × (1 + bonus), truncated,
+				// so 1000 at 0.2 gives 1200.
+				BattleUI.Instance.Score = (int)(BattleUI.Instance.Score * (1f + m_perAdd));
+			}
+		}
+	}
+
+	public override void Update()
+	{
+	}
+}

@@ -1,0 +1,67 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+// 中途復活一次
+public class TaskResurrection : Task
+{
+    public override void Init()
+    {
+        //先获取任务相关配置信息
+        TaskCfgProp TaskCfg = DataMgr.TaskCfgs.GetCfg(Prop.Get<int>(TaskPropType.id));
+        // Number of revives required, from iParam1.
+        m_taskProgress = TaskCfg.Get<int>(TaskCfgPropType.iParam1);
+
+        m_curProgress = 0;
+    }
+    public override void OnTriger(TaskTriger triger, List<object> args = null)
+    {
+        if (triger != TaskTriger.Resurrection)
+        {
+            return;
+        }
+
+        // Already complete, so nothing more is sent.
+        if (m_curProgress >= m_taskProgress)
+        {
+            return;
+        }
+
+        // Any non-empty argument list counts as one revive; the values are not read.
+        if (args != null && args.Count > 0)
+        {
+            m_curProgress++;
+            if (m_curProgress > m_taskProgress)
+            {
+                // Capped at the target.
+                m_curProgress = m_taskProgress;
+            }
+        }
+
+        int bIsComplete = 0;
+        if (m_curProgress >= m_taskProgress)
+        {
+            bIsComplete = 1;
+        }
+
+        //发送数据到服务器
+        int nTaskId = Prop.Get<int>(TaskPropType.id);
+        TaskCfgProp TaskCfg = null;
+        TaskCfg = DataMgr.TaskCfgs.GetCfg(nTaskId);
+        // Without config nothing is sent.
+        if (TaskCfg == null)
+        {
+            return;
+        }
+        int nTaskType = TaskCfg.Get<int>(TaskCfgPropType.iTaskType);
+        int nUserId = 0;
+        List<KeyValuePair<string, string>> poParams = new List<KeyValuePair<string, string>>();
+        KeyValuePair<string, string> param = new KeyValuePair<string, string>(m_curProgress.ToString(), m_taskProgress.ToString());
+        poParams.Add(param);
+        // Sends current and target as one pair, with user id 0.
+        NetSaveTaskProgress.SaveTaskProgress(nTaskId, nTaskType, bIsComplete, nUserId, poParams);
+    }
+    public override int GetCurLevelTaskRe()
+    {
+        return 0;
+    }
+}

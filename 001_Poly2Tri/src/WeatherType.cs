@@ -1,0 +1,11 @@
+/// <summary>
+/// Values are implicit ordinals, so append new weather kinds at the end.
+/// </summary>
+public enum WeatherType
+{
+	Sunny,
+	Rainy,
+	Snowy,
+	hot,
+	Windy,
+}
