@@ -52,7 +52,7 @@ public class AppUpdateUI : MonoBehaviour
     {
 		// Reset for each run, so an earlier error or dialog choice does not carry over.
 		m_UpdateBtn = UpdateBtn.NoInit;
-		m_eUpdateError = UpdateError.UE_OK;
+		m_eUpdateError = UpdateError.UpdateError_OK;
         //进度条每个时间调度的时候都会调用这个函数，切换内容不会，还需要对其重新赋值
         UpdateControllerEx.instance.m_fnBeginUpdateEvent = SelfFNOnBeginUpdateEvent;
         UpdateControllerEx.instance.m_fnUpdateProgress = SelfFNOnUpdateProgress;
@@ -81,7 +81,7 @@ public class AppUpdateUI : MonoBehaviour
 	void Update () 
 	{
         //更新结束且出现错误时，按返回键退出
-        if(UpdateControllerEx.instance.bUpdating == false && Input.GetKey(KeyCode.Escape) && m_eUpdateError != UpdateError.UE_OK)
+        if(UpdateControllerEx.instance.bUpdating == false && Input.GetKey(KeyCode.Escape) && m_eUpdateError != UpdateError.UpdateError_OK)
         {
             Application.Quit();
         }
@@ -102,17 +102,17 @@ public class AppUpdateUI : MonoBehaviour
         //下载资源包进度
         if (m_CountLabel != null && (alrLoadCount != -1 && Loadcount != -1))
         {
-            if (alupdateEvent == UpdateEvent.UE_DownloadRes || alupdateEvent == UpdateEvent.UE_UpdateRes)
+            if (alupdateEvent == UpdateEvent.UpdateEvent_DownLoadRes || alupdateEvent == UpdateEvent.UpdateEvent_DownLoadResOnWifi)
             {
                 // E.g. 3.456 of 12 gives "下载3.46/12.00M".
                 m_CountLabel.text = "下载" + alrLoadCount.ToString("0.00") + "/" + Loadcount.ToString("0.00") + "M";
             }
-            else if (alupdateEvent == UpdateEvent.UE_DelRes)
+            else if (alupdateEvent == UpdateEvent.UpdateEvent_RemoveRes)
             {
                 // The casts truncate, so 2.9 shows as 2.
                 m_CountLabel.text = "删除" + (int)alrLoadCount + "/" + (int)Loadcount;
             }
-            else if (alupdateEvent == UpdateEvent.UE_CopyResToPersistent)
+            else if (alupdateEvent == UpdateEvent.UpdateEvent_CopyFile)
             {
                 m_CountLabel.text = "拷贝" + (int)alrLoadCount + "/" + (int)Loadcount;
             }
@@ -126,13 +126,13 @@ public class AppUpdateUI : MonoBehaviour
 
         // On failure the screen stays up with the error text, and the completion callback is not
         // called; only Escape (see Update) leaves.
-        if (eError == UpdateError.UE_OK)
+        if (eError == UpdateError.UpdateError_OK)
         {
             m_Slider.value = 1.0f;
         }
         // Every UpdateError passed here needs an entry in this dictionary, or the indexer throws.
         m_DesLabel.text = UpdateErrorDes.UpdateErrorDic[eError];
-        if (eError == UpdateError.UE_OK)
+        if (eError == UpdateError.UpdateError_OK)
         {
             // Detach the controller callbacks before handing over, so a later event cannot write
             // to the hidden screen.
@@ -148,7 +148,7 @@ public class AppUpdateUI : MonoBehaviour
 	public bool SelfFNHanderUpdateEvent(UpdateEvent eUpdateEvent)
 	{
         Debug.Log("SelfFNHanderUpdateEvent " + eUpdateEvent);
-        if (eUpdateEvent == UpdateEvent.UE_NewApp)
+        if (eUpdateEvent == UpdateEvent.UpdateEvent_DownLoadApp)
         {
 			m_UpdateBtn = UpdateBtn.AppUpdate;
 			m_ConnLabel.text = UpdateBoxDes.m_TopApp;
@@ -161,13 +161,13 @@ public class AppUpdateUI : MonoBehaviour
     
     public bool SelfFNNoWifiUpdateEvent(UpdateEvent eUpdateEvent, float FileSize)
     {
-		if(eUpdateEvent == UpdateEvent.UE_DownloadRes)
+		if(eUpdateEvent == UpdateEvent.UpdateEvent_DownLoadRes)
 		{
 			m_UpdateBtn = UpdateBtn.ResUpdate;
 			m_ConnLabel.text = UpdateBoxDes.m_TopResLeft+FileSize.ToString("0.00")+UpdateBoxDes.m_TopResRight;
 			m_MianBan.SetActive(true);
 		}
-		if(eUpdateEvent == UpdateEvent.UE_AppDownload)
+		if(eUpdateEvent == UpdateEvent.UpdateEvent_DownLoadHttpApp)
 		{
 			m_UpdateBtn = UpdateBtn.AppDownload;
 			m_ConnLabel.text = UpdateBoxDes.m_TopResLeft+FileSize.ToString("0.00")+UpdateBoxDes.m_TopAppDownloadRight;

@@ -364,18 +364,18 @@ public class BallistaStrUI : Singleton<BallistaStrUI>
         }
 
         bool isConditionOk = true;
-        // Four requirement pairs. IDs and levels alternate in the enum, so pair i reads iReqID1 +
-        // 2i and iReqLevel1 + 2i. For example, i = 2 gives iReqID1 + 4.
+        // Four requirement pairs. IDs and levels alternate in the enum, so pair i reads iDepItem1 +
+        // 2i and iDepItem1Lv + 2i. For example, i = 2 gives iDepItem1 + 4.
         for(int i = 0; i < 4; i++)
         {
-            int reqTypeId = unlockCfgProp.Get<int>(UnlockCfgPropType.iReqID1 + (i*2));
+            int reqTypeId = unlockCfgProp.Get<int>(UnlockCfgPropType.iDepItem1 + (i*2));
             if (reqTypeId == 0)
             {
                 // A requirement ID of 0 means the slot is unused.
                 continue;
             }
 
-            int reqLevel = unlockCfgProp.Get<int>(UnlockCfgPropType.iReqLevel1 + (i * 2));
+            int reqLevel = unlockCfgProp.Get<int>(UnlockCfgPropType.iDepItem1Lv + (i * 2));
             foreach( var kv in DataMgr.PlayerSelf.ItemList)
             {
                 int type = kv.Value.Prop.Get<int>(ItemPropType.typeid);
@@ -450,7 +450,7 @@ public class BallistaStrUI : Singleton<BallistaStrUI>
                 {
                     EquipPos emPos = temItem.Prop.Get<EquipPos>(ItemPropType.equipPos);
                     // Details are shown on first open only if this slot's item is equipped.
-                    if (emPos != EquipPos.None)
+                    if (emPos != EquipPos.PosNone)
                     {
                         isLock = UpdateBallistaLock(itemID);
                         ShowBallistaDetail(itemID, isLock, toggle, unlock);

@@ -28,6 +28,7 @@ public class Battle : Singleton<Battle> {
 		End,
 		HeroDead,
 		Return,
+		Prepare,
 	}
 	#endregion
 	
@@ -206,7 +207,7 @@ public class Battle : Singleton<Battle> {
 
 		ms_instance = this;
 		m_curMapType = DataMgr.CurMapType;
-		if (MapType.Pass == m_curMapType)
+		if (MapType.Level == m_curMapType)
 		{
 			m_mapMusic = "guanqia";
 		}
@@ -335,7 +336,7 @@ public class Battle : Singleton<Battle> {
 			InitHero();
             InitTower();
 
-            if (MapType.Pass == m_curMapType) {
+            if (MapType.Level == m_curMapType) {
 				Task.InitMapTaskList(m_curMapID);
 			}
 		}
@@ -343,7 +344,7 @@ public class Battle : Singleton<Battle> {
 		if (GameState.Init == Battle.Instance.m_gameState)
 			Battle.Instance.m_gameState = GameState.Running;
 
-		if (MapType.Pass == m_curMapType) {
+		if (MapType.Level == m_curMapType) {
 			TaskTriggerMgr.TriggerScoreTo();
 			TaskTriggerMgr.TriggerLifeBelow();
 		}
@@ -362,7 +363,7 @@ public class Battle : Singleton<Battle> {
 			return;
 		}
 		
-		if (MapType.Pass == m_curMapType) {
+		if (MapType.Level == m_curMapType) {
 			// 全部怪出完，场上怪死完，战斗结束
 			if (m_isBOSSLevel && Singleton<EnemySpawner>.Instance.AllBossNum <= 0
 				|| !m_isBOSSLevel && Singleton<EnemySpawner>.Instance.EnemyAllLeft <= 0 ) {

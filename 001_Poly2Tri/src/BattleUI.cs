@@ -148,7 +148,7 @@ public class BattleUI : Singleton<BattleUI>
 
         { //普通关鼓励UI
             // Normal maps hide the score label.
-            if (DataMgr.CurMapType == MapType.Normal)
+            if (DataMgr.CurMapType == MapType.Level)
             {
                 Transform encourageUI = transform.Find("labelBg_point");
                 encourageUI.gameObject.SetActive(false);
@@ -233,7 +233,7 @@ public class BattleUI : Singleton<BattleUI>
         }
         // The star panel applies only to normal maps with exactly three tasks; its labels and the
         // star00..star22 objects are indexed 0 to 2 in task order.
-        if ((Task.MapTaskList.Count == 3) && (DataMgr.CurMapType == MapType.Normal))
+        if ((Task.MapTaskList.Count == 3) && (DataMgr.CurMapType == MapType.Level))
         {
             int curIndex = 0;
             UILabel[] labels = m_StarDesObj.GetComponentsInChildren<UILabel>(true);
@@ -583,16 +583,16 @@ public class BattleUI : Singleton<BattleUI>
             {
                 // Zen maps pay all three star rewards regardless of tasks; other maps pay only for
                 // stars set in the mask. Award fields are paired per star, so star i uses
-                // iStar1Award1 + 2i for gold and iStar1Award2 + 2i for sunrex.
+                // iGiveGold1 + 2i for gold and iGiveExp1 + 2i for sunrex.
                 if ((DataMgr.CurMapType == MapType.Zen) || XUtil.HasStar(m_starValue, i))
                 {
                     if (DataMgr.CurMapType != MapType.Zen)
                     {
                         // Zen gold comes from the score brackets in GetBattleGold instead of the
                         // star awards.
-                        m_gold = m_gold + cfg.Get<int>(MapCfgPropType.iStar1Award1 + i * 2);
+                        m_gold = m_gold + cfg.Get<int>(MapCfgPropType.iGiveGold1 + i * 2);
                     }
-                    m_sunrex = m_sunrex + cfg.Get<int>(MapCfgPropType.iStar1Award2 + i * 2);
+                    m_sunrex = m_sunrex + cfg.Get<int>(MapCfgPropType.iGiveExp1 + i * 2);
                 }
             }
             m_isFinished = 1;
@@ -699,7 +699,7 @@ public class BattleUI : Singleton<BattleUI>
         AudioSystem.StopAllSound();
         // Normal maps go back to the main scene directly; other map types go through the loading
         // state.
-        SceneMgr.ChangeScene(SceneType.Main, DataMgr.CurMapType == MapType.Normal ? SceneState.LOCAL : SceneState.LOADING, null);
+        SceneMgr.ChangeScene(SceneType.Main, DataMgr.CurMapType == MapType.Level ? SceneState.LOCAL : SceneState.LOADING, null);
     }
 
     void UpdateSpecialSkillButton()
@@ -781,7 +781,7 @@ public class BattleUI : Singleton<BattleUI>
             retVal = XUtil.AddStar(retVal, 1);
             retVal = XUtil.AddStar(retVal, 2);
         }
-        else if (DataMgr.CurMapType == MapType.Normal)
+        else if (DataMgr.CurMapType == MapType.Level)
         {
             int curIndex = 0;
             foreach (KeyValuePair<int, Task> task in Task.MapTaskList)

@@ -54,11 +54,3 @@ public enum VIPPropType
 	gameSpeedRate,        //次数
 	freeBigSkillTimes,    //次数
 }
-
-public enum UpdateBtn
-{
-	NoInit,
-	ResUpdate,
-	AppUpdate,
-	AppDownload,
-}

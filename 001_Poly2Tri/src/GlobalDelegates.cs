@@ -10,12 +10,6 @@ public enum AsyncLoadingType
 	UIScene,    //异步预备加载场景中的UI资源
 }
 
-public enum AsyncOperationExType
-{
-	Unity  = 0,
-	XHero,  //待定义
-}
-
 
 
 public enum PreSoundStateChange

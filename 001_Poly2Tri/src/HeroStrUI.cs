@@ -159,7 +159,7 @@ public class HeroStrUI : MonoBehaviour
     public static bool IsHitOnSkillIcon()
     {
         Vector3 mousePos = Vector3.zero;
-        if (Singleton<ShowDeviceInfo>.Instance.Prop.Get<DeviceType>(DeviceInfoType.DeviceType) == DeviceType.Computer)
+        if (Singleton<ShowDeviceInfo>.Instance.Prop.Get<DeviceType>(DeviceInfoType.DeviceType) == DeviceType.PC)
         {
             mousePos = Input.mousePosition;
         }
@@ -428,7 +428,7 @@ public class HeroStrUI : MonoBehaviour
 			}
 			
 			ItemType type = itemCfg.Get<ItemType>(ItemCfgPropType.iItemType);
-			if(type == ItemType.Unit)
+			if(type == ItemType.Hero)
 			{
 				// iUnlockIdx is 1-based, so item slot index 1 goes to m_heroList[0]; 0 or values
 				// past the list leave the item out.
@@ -709,7 +709,7 @@ public class HeroStrUI : MonoBehaviour
             transform.Find("cost").gameObject.SetActive(true);
         }
         // Equipping is offered only for an owned hero that is not already equipped.
-        if (lv <= 0 || equip != EquipPos.None)
+        if (lv <= 0 || equip != EquipPos.PosNone)
         {
             m_btnUseHero.gameObject.SetActive(false);
         }
@@ -718,7 +718,7 @@ public class HeroStrUI : MonoBehaviour
             m_btnUseHero.gameObject.SetActive(true);
         }
 
-        if (equip != EquipPos.None)
+        if (equip != EquipPos.PosNone)
         {
             m_useFlag.gameObject.SetActive(true);
         }

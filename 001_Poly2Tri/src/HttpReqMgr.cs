@@ -86,8 +86,9 @@ public class HttpReqMgr : Singleton<HttpReqMgr>
 
     void InitSvrIP ()
 	{
-        // 公网地址
-        m_serverBakList.Add(new KeyValuePair<string, string>("203.0.113.10:8912", "发布服务器公网IP"));		
+        // 公网地址; the XHERO_SERVER setting ("ip:port") takes its place, e.g. a server on this machine
+        string svrSetting = System.Environment.GetEnvironmentVariable("XHERO_SERVER");
+        m_serverBakList.Add(new KeyValuePair<string, string>(string.IsNullOrEmpty(svrSetting) ? "203.0.113.10:8912" : svrSetting, "发布服务器公网IP"));		
         
 		m_serverIP = string.Empty;
 		TestValidServer();

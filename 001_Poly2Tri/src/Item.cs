@@ -8,41 +8,6 @@ public enum ItemEquipType
 	ELmt_All=0x20,
 }
 
-public enum ItemType
-{
-    // equipment
-    Headgear,
-    Helm,
-    Helmet,
-    Shoulder,
-    Necklace,
-    Armor,
-    Dress,
-    Boots,
-    Wing,
-    Weapon,
-    Belt,
-    Gauntlet,
-    Ring,
-
-    Material,
-
-    SkillBook,
-
-    UpgradeMcrt,
-
-    CntMonthCard,
-
-    // 试炼道具
-    TrialStone,
-    // 点晶道具
-    PointCrystal,
-    // 头发
-    Hair,
-    // tag
-    Tag,
-}
-
 /// <summary>
 /// Inventory item; Prop.typeid links it to its ItemCfg entry.
 /// </summary>

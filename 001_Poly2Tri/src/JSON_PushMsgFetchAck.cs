@@ -1,5 +1,6 @@
 using UnityEngine;
 using LitJson;
+using System.Collections.Generic;
 
 /// <summary>
 /// One pushed message. When json is 1, msg carries a nested JSON_PushMsgData string.
@@ -48,3 +49,11 @@ public class JSON_ItemInMsg
 	
 	public int itemNum;
 };
+
+/// <summary>
+/// Reply to a push-message fetch: the messages newer than the request's lastMsgID.
+/// </summary>
+public class JSON_PushMsgFetchAck
+{
+	public List<JSON_PushMsg> messages = new List<JSON_PushMsg>();
+}

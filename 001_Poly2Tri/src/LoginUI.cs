@@ -681,7 +681,7 @@ public class LoginUI : Singleton<LoginUI>
         asyn.progress = 0f;
         asyn.isDone = false;
         int loadCount = 0;
-        string uiPath = ABResPathEx.GetResPath(ResourceGroup.UI);
+        string uiPath = ABResPathEx.GetResPath(ResourceGroup.ResourceGroupGUI);
 
         if (ResourceCache.ResourceCacheEditorMode)
         {

@@ -299,7 +299,7 @@ public class MainUI : Singleton<MainUI>
             {
                 tastingList.ShowEveryDayTask();
             }
-            else if (type == TaskType.TaskAchievement)
+            else if (type == TaskType.TaskAchieve)
             {
                 tastingList.ShowAchieveTask();
             }

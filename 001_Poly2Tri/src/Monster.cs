@@ -121,7 +121,7 @@ public class Monster : Unit
 
     protected override void InitSelfEffect()
     {
-        if (UnitCfg.Get<MissileType>(UnitCfgPropType.iMissileType) != MissileType.NONE)
+        if (UnitCfg.Get<MissileType>(UnitCfgPropType.iMissileType) != MissileType.None)
         {
             LoadUnitEffect("_missile01");
         }
@@ -237,7 +237,7 @@ public class Monster : Unit
 
     void Fire()
     {
-        if (UnitCfg.Get<MissileType>(UnitCfgPropType.iMissileType) == MissileType.NONE)
+        if (UnitCfg.Get<MissileType>(UnitCfgPropType.iMissileType) == MissileType.None)
         {
             Battle.BeDamage(this, Prop.Get<float>(UnitPropType.curAttackNum));
             AudioSystem.PlayMusic(GetBeAttackedAudio(), 0.0f, false, SoundType.SFX, PreSoundStateChange.STATECHANGE_STOP);
@@ -610,7 +610,7 @@ public class Monster : Unit
     /// </summary>
     private static GameObject CreateInstance(GameObject prefabMonster)
     {
-        GameObject go = InstanceCachePool.NewObject(prefabMonster, Vector3.zero, Quaternion.identity);
+        GameObject go = (GameObject)InstanceCachePool.NewObject(prefabMonster, Vector3.zero, Quaternion.identity);
         Monster monster = go.GetComponent<Monster>();
         if (monster)
         {

@@ -90,7 +90,7 @@ public class NetSettlementAward
                 if (info.finishLevel == 1 && isCurFinished == 1)
                 {
                     TaskTriggerMgr.TriggerFinishBattle();
-                    if ((int)DataMgr.CurMapType == (int)MapType.MapTypeCommon)
+                    if ((int)DataMgr.CurMapType == (int)MapType.Level)
                     {
                         TaskTriggerMgr.TriggerPasslevel();
                     }

@@ -120,7 +120,7 @@ public class ResourceCache : Singleton<ResourceCache>
     /// </summary>
     private static void InitUIPrefabList()
     {
-        string uiPath = ABResPathEx.GetResPath(ResourceGroup.UI);
+        string uiPath = ABResPathEx.GetResPath(ResourceGroup.ResourceGroupGUI);
         foreach (string prefab in UIPrefabList)
         {
             string uiPrefab = uiPath + "/" + prefab + ".prefab";
@@ -415,7 +415,7 @@ public class ResourceCache : Singleton<ResourceCache>
     {
         if (ResourceCacheEditorMode)
         {
-            string uiPath = ABResPathEx.GetResPath(ResourceGroup.SOUND);
+            string uiPath = ABResPathEx.GetResPath(ResourceGroup.ResourceGroupAudio);
             string path = uiPath + "/" + file + ABDefine.szSuffixAudio;
             ac = (AudioClip)Resources.LoadAssetAtPath(path, typeof(AudioClip));
             // yield return ac only hands the clip out as the coroutine's current value; execution
@@ -598,7 +598,7 @@ public class ResourceCache : Singleton<ResourceCache>
         {
             // Outside editor mode only the preloaded UI table is read; the type argument is unused
             // and nothing is loaded here.
-            string uiPath = ABResPathEx.GetResPath(ResourceGroup.UI);
+            string uiPath = ABResPathEx.GetResPath(ResourceGroup.ResourceGroupGUI);
             string uiPrefab = uiPath + "/" + resourceName + ".prefab";
             ms_uiPrefab.TryGetValue(uiPrefab, out go);
         }

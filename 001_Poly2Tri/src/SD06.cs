@@ -70,7 +70,7 @@ public class SD06 : TowerSkill
             if (!boxcoll)
             {
                 boxcoll = missile.gameObject.AddComponent<TowerMissileCollider>();
-                boxcoll.Init(Attacker, Dam);
+                boxcoll.Init(Attacker, Dam, false);
             }
 
             LightingEffect LightingEffect = missile.gameObject.GetComponent<LightingEffect>();

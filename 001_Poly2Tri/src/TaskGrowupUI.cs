@@ -146,7 +146,7 @@ public class TaskGrowupUI : MonoBehaviour
         int taskID = Task.CurGrowTask.Prop.Get<int>(TaskPropType.id);
         TaskCfgProp cfg = DataMgr.TaskCfgs.GetCfg(taskID);
         TaskGoToType gotoType = cfg.Get<TaskGoToType>(TaskCfgPropType.iGoTo);
-        if (gotoType == TaskGoToType.None)
+        if (gotoType == TaskGoToType.GoNone)
         {
             return;
         }

@@ -224,7 +224,7 @@ public class Tower : Unit
             }
 
             Vector3 hitPos = XUtil.GetHitPosition("HeroPos");
-            if (Battle.Instance.MouseEvent == MouseEventType.attack)
+            if (Battle.Instance.MouseEvent == MouseEventType.none)
             {
                 TargetPoint = hitPos;
             }
@@ -234,7 +234,7 @@ public class Tower : Unit
     public void OnTowerMouseDrag()
     {
         Vector3 hitPos = XUtil.GetHitPosition("HeroPos");
-        if (Battle.Instance.MouseEvent == MouseEventType.attack)
+        if (Battle.Instance.MouseEvent == MouseEventType.none)
         {
             if (!XUtil.IsHitOnGameUI() && !XUtil.IsHitOnBackGround())
             {

@@ -742,10 +742,10 @@ public abstract class Unit : MonoBehaviour
         if (existBuff != null)
         {
             BuffRefreshType type = buffCfg.Get<BuffRefreshType>(BuffCfgPropType.iRefreshType);
-            if (type == BuffRefreshType.NormalLifeTime)
+            if (type == BuffRefreshType.Refresh)
             {
                 float lifeTime = buffCfg.Get<float>(BuffCfgPropType.fLifeTime);
-                // NormalLifeTime resets to the full duration: with 3s left and a 5s config, it
+                // Refresh resets to the full duration: with 3s left and a 5s config, it
                 // becomes 5s.
                 existBuff.m_lifeTime = lifeTime;
             }

@@ -187,6 +187,7 @@ public enum DataMgrPropType
 public enum EquipPos
 {
     PosBeg = 0,
+    PosNone = PosBeg,
 	PosHero,
 	PosTower,
     OtherPlace,
@@ -397,7 +398,7 @@ public enum MapTaskType
 	MapTaskKillFixMonster,
 	MapTaskKillAnyMonster,
 	MapTaskHpNotLower,
-	MapTaskScroeArrive,
+	MapTaskScoreTo,
 	MapTaskPassLevel,
 	MapTaskExplodeToDead,
 	MapTaskNumOfShield,
@@ -421,6 +422,7 @@ public enum MissileType
 	None,
 	Straight,
 	Parabola,
+	HitNow,
 }
 
 public enum ModelDepCfgPropType
@@ -544,13 +546,6 @@ public enum PushMsgType
     ReceiveMail,
 }
 
-public enum RankRewardType
-{
-	addGold,
-	addSunrex,
-	addGem,
-}
-
 public enum RankingType
 {
 	World,
@@ -584,6 +579,8 @@ public enum RefineCfgPropType
 		HeroStrenthen,
 		BallistaStre,
         AutoLogin,
+        LOADING,
+        LOCAL,
 	}
 
 public enum SceneType
@@ -729,65 +726,6 @@ public enum SubTaskType
 	TaskTotalGetGold,
 	TaskTotalConsumeGold,
 }
-/// <summary>
-/// Values follow declaration order, test last.
-/// </summary>
-public enum SvrURL
-{
-	Account,
-	Login,
-	Logout,
-	EnterGame,
-	SignIn,
-	GMBuyItem,
-	GMClearItem,
-	GMAddMoney,
-	GMAddSunrex,
-	GMAddStrength,
-	DepositGem,
-	BuyVIP,
-	GiveStrength,
-	UploadScore,
-	WorldRank,
-	FriendRank,
-	ItemComb,
-	ItemRefine,
-	ItemUpGrade,
-	ConsumeItem,
-	WearItem,
-	AddFriend,
-	DeleteFriend,
-	QueryFriendInfoEx,
-	QueryPlayerList,
-	QueryPlayerByName,	
-	PushMsgFetch,
-	ReceiveFriendGiveStrength,
-	ReceiveHeitiGiveMoney,
-	ReceiveBeAddFriendNotify,
-	EnterLevel,
-	EnterZen,
-	SettlementAwards,
-	SaveTaskProgress,
-	TaskAward,
-	RefreshTask,
-	ReceiveGift,
-	UseFreeBigSkill,
-	Relive,
-
-	BuyMoney,
-	BuySunrex,
-	BuyStrength,
-	BuyBaoXiang,
-	SavePlayerPrefs,
-	NewbieGiveItem,
-	
-	DHAccountLogin,
-	VisitorLogin,
-	RenameNickName,
-    ReceiveMail,
-	test,
-}
-
 public enum TaskCfgPropType
 {
 	iId,

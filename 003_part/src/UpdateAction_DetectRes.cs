@@ -195,8 +195,8 @@ class UpdateAction_DetectRes : UpdateAction
                     }
                     else{
                         // Polls once per frame until the player's choice moves m_DecideDownload
-                        // away from NONE.
-                        while (UpdateControllerEx.instance.m_DecideDownload == DownloadResChoose.NONE)
+                        // away from WAIT.
+                        while (UpdateControllerEx.instance.m_DecideDownload == DownloadResChoose.WAIT)
                         {
                             yield return null;
                         }

@@ -127,7 +127,7 @@ public class WWWLoaderData
 /// </summary>
 public class WWWLoader
 {
-    private WWWLoaderState m_eCurrWWWLoaderState = WWWLoaderState.WWWLoaderState_Init;
+    private WWWLoaderState m_eCurrWWWLoaderState = WWWLoaderState.WWWLoaderState_InitState;
     public DateTime m_dLastActiveTime;
     private int m_nCurrTryCount = 0;
     private WWW m_kwww;
@@ -190,7 +190,7 @@ public class WWWLoader
     }
     public void BeginLoad(float deltaTime)
     {
-        if (m_eCurrWWWLoaderState != WWWLoaderState.WWWLoaderState_Init)
+        if (m_eCurrWWWLoaderState != WWWLoaderState.WWWLoaderState_InitState)
             return;
         // The choice depends on kDependWWWLoaders, not the data list. An empty list passes the
         // wait in one step.
@@ -209,7 +209,7 @@ public class WWWLoader
 		
     public void Breath(float deltaTime)
     {
-        if (m_eCurrWWWLoaderState == WWWLoaderState.WWWLoaderState_Init || m_eCurrWWWLoaderState == WWWLoaderState.WWWLoaderState_Done)
+        if (m_eCurrWWWLoaderState == WWWLoaderState.WWWLoaderState_InitState || m_eCurrWWWLoaderState == WWWLoaderState.WWWLoaderState_Done)
             return;
         if (m_eCurrWWWLoaderState == WWWLoaderState.WWWLoaderState_MainLoading)
         {

@@ -1,0 +1,77 @@
+// Stand-in for art the project lacks: the UI screens are engine prefabs, so the host registers a
+// screen's objects (the paths its script looks up) as a prefab of the screen's name.
+using UnityEngine;
+
+public static class Screens
+{
+    /// <summary>The object at the path under root, made with its parents where missing.</summary>
+    public static GameObject Node(GameObject root, string path)
+    {
+        Transform t = root.transform;
+        foreach (string part in path.Split('/'))
+        {
+            Transform next = t.Find(part);
+            if (next == null)
+            {
+                GameObject go = new GameObject(part);
+                go.layer = root.layer;
+                go.transform.parent = t;
+                next = go.transform;
+            }
+            t = next;
+        }
+        return t.gameObject;
+    }
+
+    public static T Add<T>(GameObject root, string path) where T : Component
+    {
+        GameObject go = Node(root, path);
+        T c = go.GetComponent<T>();
+        return c != null ? c : go.AddComponent<T>();
+    }
+
+    /// <summary>A tappable NGUI button: sprite, collider, UIButton.</summary>
+    public static GameObject Button(GameObject root, string path)
+    {
+        GameObject go = Node(root, path);
+        go.AddComponent<UISprite>();
+        go.AddComponent<BoxCollider>();
+        go.AddComponent<UIButton>();
+        return go;
+    }
+
+    /// <summary>The screen's root, as NGUI makes one: UIRoot and UIPanel on the MyUI layer.</summary>
+    public static void UIRootOf(GameObject root)
+    {
+        root.layer = LayerMask.NameToLayer("MyUI");
+        root.AddComponent<UIRoot>();
+        root.AddComponent<UIPanel>();
+    }
+
+    /// <summary>The login screen (LoginUI.Init's paths).</summary>
+    public static void RegisterLoginUI()
+    {
+        EngineHost.RegisterPrefab("LoginUI", root =>
+        {
+            UIRootOf(root);
+            foreach (string panel in new[] { "login", "register", "enter", "changename" })
+                Add<UIWidget>(root, panel);
+            foreach (string button in new[] { "login/button_login", "login/button_loginUUID", "login/button_loginDHPlatform",
+                "login/button_payDHPlatform", "login/button_register", "enter/button_enter", "enter/button_zhuxiao",
+                "register/button_ensure", "register/button_return", "register/btn_random", "changename/button_change",
+                "changename/btn_random" })
+                Button(root, button);
+            foreach (string input in new[] { "login/account_input/account_label", "login/pwd_input/pwd_label",
+                "login/jhm_input/jhm_label", "register/account_input/account_label", "register/pwd_input/pwd_label",
+                "register/name_input/name_label", "changename/name_input/name_label" })
+                Add<UIInput>(root, input);
+            Add<UILabel>(root, "declar_label");
+            Node(root, "mask");
+            Node(root, "logo_mask");
+            Node(root, "vague_back");
+            foreach (string panel in new[] { "register", "enter", "changename" })
+                Node(root, panel).SetActive(false);
+            root.AddComponent<LoginUI>();
+        });
+    }
+}
