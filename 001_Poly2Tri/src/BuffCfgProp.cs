@@ -1,10 +1,10 @@
 public class BuffCfgProp : PropHolder
 {
     /// <summary>
-    /// Get throws if T does not match the stored value's type.
+    /// Get converts a stored number to the number type asked for (see PropHolder.ValueAs).
     /// </summary>
     public BuffCfgProp() : base(typeof(BuffCfgPropType), true) { }
 
-    public T Get<T>(BuffCfgPropType type) { return (T)Props[(int)type].value; }
+    public T Get<T>(BuffCfgPropType type) { return ValueAs<T>((int)type); }
     public void Set<T>(BuffCfgPropType type, T value) { Props[(int)type].value = value; }
 }

@@ -12,7 +12,7 @@ public class SkillCfgProp : PropHolder
 
     public T Get<T>(SkillCfgPropType type)
     {
-        return (T)Props[(int)type].value;
+        return ValueAs<T>((int)type);
     }
 
     public void Set<T>(SkillCfgPropType type, T value)

@@ -324,6 +324,16 @@ public class LoginUI : Singleton<LoginUI>
     // Update is called once per frame
     void Update()
     {
+        // 自动登陆: once the screen is up, a relink's saved account, else a saved activation code.
+        if (m_autoLgoin)
+        {
+            m_autoLgoin = false;
+            OnProcAutoLogin();
+            if (!m_loginClicked)
+            {
+                OnJhmAutoLogin();
+            }
+        }
     }
 
     void Logout_OnClick(GameObject obj)
@@ -487,7 +497,7 @@ public class LoginUI : Singleton<LoginUI>
         }
         XUtil.ShowErrorTip("LoginDHPlatFormSucceed: " + token);
 
-        NetDHLogin.DHLogin(token, userId, state, null);
+        NetDHLogin.DHLogin(state, userId, token, null);
     }
 
     public void LoginDHPlatForm_ErrorTip(string tip)

@@ -46,7 +46,6 @@ public class NetRenameNickName : MonoBehaviour
 			PostStream readStream = new PostStream();
 			readStream.BeginRead(true, resultBytes);
 			readStream.ReadString(ref key);
-			readStream.EndRead();
 			
 			JSON_XErrorAck Result = LitJson.JsonMapper.ToObject<JSON_XErrorAck>(key);
 			if(Result.error == 0)
@@ -64,6 +63,7 @@ public class NetRenameNickName : MonoBehaviour
 			{
 				error = "修改昵称失败： " + Result.msg;
 			}
+			readStream.EndRead();
 		}
 		else
 		{

@@ -34,6 +34,21 @@ public class PropHolder
         }
     }
 
+    /// <summary>
+    /// The slot's value as T. An "x" column holds a number that the loader reads as a float (an
+    /// absent one is int 0), while its readers ask for int or float, so a stored number is
+    /// converted to the number type asked for.
+    /// </summary>
+    protected T ValueAs<T>(int index)
+    {
+        object value = m_prop[index].value;
+        if (value != null && !(value is T) && !typeof(T).IsEnum && value is IConvertible && typeof(IConvertible).IsAssignableFrom(typeof(T)))
+        {
+            value = Convert.ChangeType(value, typeof(T));
+        }
+        return (T)value;
+    }
+
     public PropHolder(Type enumType, bool init = false)
     {
         EnumType = enumType;

@@ -234,9 +234,8 @@ public class SceneMgr : Singleton<SceneMgr>
                         m_loadingAsyncs.Add(new AsyncLoading("LoginUI", AsyncLoadingType.Res));
                     else
                     {
-                        // Clears FirstLogin so it only applies to the first login; later returns
-                        // to login reset player data.
-                        LoadingSceneState = SceneState.None;
+                        // Later returns to login reset player data; the state (AutoLogin after a
+                        // relink) is left for LoginUI, which clears it when it logs in.
                         DataMgr.Instance.Reset();
                     }
                     m_loadingAsyncs.Add(new AsyncLoading("LoginUI", AsyncLoadingType.UIScene));

@@ -11,9 +11,12 @@ using System;
 public static class ArchivePath
 {
     public static string WebAssetbundleBasePath = string.Empty;
-    private static string ms_streamingAssetsPath = string.Empty;
-    private static string ms_writeLocalPath = string.Empty;
+    private static string ms_streamingAssetsPath = null;
+    private static string ms_writeLocalPath = null;
 
+    /// <summary>
+    /// Takes the device's folders; the first path asked for does it when nothing has yet.
+    /// </summary>
     public static void Init()
     {
         ms_streamingAssetsPath = Application.streamingAssetsPath;
@@ -22,7 +25,14 @@ public static class ArchivePath
 
     public static string WriteLocalDataNoWWWPath
     {
-        get { return ms_writeLocalPath + "/" + ABDefine.GetPlatformName(); }
+        get
+        {
+            if (ms_writeLocalPath == null)
+            {
+                Init();
+            }
+            return ms_writeLocalPath + "/" + ABDefine.GetPlatformName();
+        }
     }
 
     static string FileUrl(string path)
@@ -37,6 +47,10 @@ public static class ArchivePath
 
     public static string GetResFullPath(string szRelativePath, ArchivePathType eArchivePathType)
     {
+        if (ms_streamingAssetsPath == null)
+        {
+            Init();
+        }
         switch (eArchivePathType)
         {
             case ArchivePathType.ArchivePath_Server:

@@ -334,6 +334,12 @@ public class UIInput : MonoBehaviour
     }
 
     public bool isSelected { get; set; }
+
+    /// <summary>What the Enter key does: the onSubmit listeners run.</summary>
+    public void Submit()
+    {
+        EventDelegate.Execute(onSubmit);
+    }
 }
 
 public class UIPopupList : MonoBehaviour

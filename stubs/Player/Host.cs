@@ -68,13 +68,15 @@ public static class Host
         loadingUI.AddComponent<LoadingUI>();
 
         new GameObject("HttpReqMgr").AddComponent<HttpReqMgr>();
-        new GameObject("ScreenScale").AddComponent<ScreenScale>();
-        GameObject audio = new GameObject("AudioSystem");
+        // The game-wide scripts that keep no object of their own live under DataMgr, which
+        // survives scene loads.
+        Screens.Add<ScreenScale>(dataMgr, "ScreenScale");
+        GameObject audio = Screens.Node(dataMgr, "AudioSystem");
         audio.SetActive(false);
         audio.AddComponent<AudioSystem>().m_MaxMusicNum = 8;
         audio.SetActive(true);
-        new GameObject("ShowDeviceInfo").AddComponent<ShowDeviceInfo>();
-        new GameObject("XHeroGameConfig").AddComponent<XHeroGameConfig>();
+        Screens.Add<ShowDeviceInfo>(dataMgr, "ShowDeviceInfo");
+        Screens.Add<XHeroGameConfig>(dataMgr, "XHeroGameConfig");
     }
 
     /// <summary>Resources/UpdateUI/AppUpdateUI: the update screen with the children AppUpdateUI.Init finds.</summary>

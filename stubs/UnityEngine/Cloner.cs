@@ -97,8 +97,17 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// The engine's serializer keeps no null string, array or list: a copy gets an empty one.
+        /// </summary>
         static bool TryCopyValue(object value, Type type, Dictionary<object, object> map, out object result)
         {
+            if (value == null && type == typeof(string))
+                value = string.Empty;
+            else if (value == null && type.IsArray)
+                value = Array.CreateInstance(type.GetElementType(), 0);
+            else if (value == null && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                value = Activator.CreateInstance(type);
             result = value;
             if (value == null || type.IsPrimitive || type.IsEnum || type == typeof(string) || type.IsValueType)
                 return true;
