@@ -31,11 +31,10 @@ namespace UnityEngine
     {
     }
 
+    /// <summary>A placeholder clip: nothing to play, so its length is 0.</summary>
     public sealed class AudioClip : Object
     {
-        internal float m_length;
-
-        public float length { get { return m_length; } }
+        public float length { get { return 0f; } }
     }
 
     public static class Resources

@@ -88,7 +88,7 @@ namespace UnityEngine
                 {
                     if (!f.IsPublic && f.GetCustomAttributes(typeof(SerializeField), true).Length == 0)
                         continue;
-                    if (f.IsNotSerialized || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType))
                         continue;
                     object value;
                     if (TryCopyValue(f.GetValue(from), f.FieldType, map, out value))
@@ -145,7 +145,7 @@ namespace UnityEngine
                 result = dst;
                 return true;
             }
-            return type.IsSerializable;
+            return (type.Attributes & TypeAttributes.Serializable) != 0;
         }
     }
 }

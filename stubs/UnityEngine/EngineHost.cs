@@ -48,7 +48,7 @@ namespace UnityEngine
             GameObject root;
             try
             {
-                root = new GameObject(name);
+                root = new GameObject(name.Substring(name.LastIndexOf('/') + 1));
                 build(root);
             }
             finally

@@ -13,6 +13,6 @@ public class StartTests
         Assert.NotEmpty(DataMgr.UnitCfgs.CfgProps);
         Assert.Equal(1f, SceneMgr.LoadingProgressShow);
         Assert.Equal("denglu", AudioSystem.GetCurMusicName());
-        Assert.False(Game.Logged("XMLError"));
+        Assert.False(Game.Logged("Load Error"));
     }
 }
