@@ -56,6 +56,29 @@ public class MessageListUI : MonoBehaviour
         }
     }
 
+    void OnEnable()
+    {
+        ShowMessages();
+    }
+
+    /// <summary>
+    /// Lists the player's pushed messages of the chosen tab (every message under the All tab),
+    /// reusing rows and removing the rows left over.
+    /// </summary>
+    public void ShowMessages()
+    {
+        int pos = 0;
+        foreach (var kv in DataMgr.PlayerSelf.PushMessageList)
+        {
+            int type = kv.Value.Prop.Get<int>(PushMsgPropType.type);
+            if (m_showType == XHeroMsgType.None || NetPushMsgFetch.GetMsgType(type) == m_showType)
+            {
+                AddGridChild(pos++, kv.Key);
+            }
+        }
+        DeleteUnnecessaryChild(pos);
+    }
+
     public void DeleteGridChild()
     {
         int iterCount = m_grid.childCount;
@@ -125,6 +148,7 @@ public class MessageListUI : MonoBehaviour
         {
             bs.SetButtonState(false);
         }
+        ShowMessages();
     }
 
     void BtnFriend_OnClick(GameObject obj)
@@ -137,6 +161,7 @@ public class MessageListUI : MonoBehaviour
         {
             bs.SetButtonState(false);
         }
+        ShowMessages();
     }
 
     void BtnSystem_OnClick(GameObject obj)
@@ -149,6 +174,7 @@ public class MessageListUI : MonoBehaviour
         {
             bs.SetButtonState(false);
         }
+        ShowMessages();
     }
 
     void BtnOther_OnClick(GameObject obj)
@@ -161,6 +187,7 @@ public class MessageListUI : MonoBehaviour
         {
             bs.SetButtonState(false);
         }
+        ShowMessages();
     }
 
     private void ReverseBtnState()

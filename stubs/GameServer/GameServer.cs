@@ -19,7 +19,8 @@ namespace XHeroServer
     public class GameServer : IDisposable
     {
         public const int ClientVersion = 20150303;
-        const int PageSize = 10;
+        /// <summary>World rank rows per page, as the client counts them.</summary>
+        const int PageSize = 20;
 
         readonly HttpListener m_listener = new HttpListener();
         readonly object m_lock = new object();
@@ -291,6 +292,44 @@ namespace XHeroServer
             }
         }
 
+        /// <summary>
+        /// The rank's reset: every ranked player (a score above 0) gets the reward, told by a pushed
+        /// message with its place; the scores start again from 0.
+        /// </summary>
+        public void ResetRank(int gem, int money, int sunrex)
+        {
+            lock (m_lock)
+            {
+                List<ServerPlayer> ranked = m_players.Where(o => o.HighScore > 0).OrderByDescending(o => o.HighScore).ToList();
+                for (int i = 0; i < ranked.Count; i++)
+                {
+                    ServerPlayer p = ranked[i];
+                    p.Gem += gem;
+                    p.Money += money;
+                    p.Sunrex += sunrex;
+                    p.HighScore = 0;
+                    PushJson(p, 13, "排行榜奖励", Obj("gem", p.Gem, "money", p.Money, "sunrex", p.Sunrex, "rankID", i + 1, "rankTime", Now,
+                        "AddGem", gem, "AddMoney", money, "AddSunrex", sunrex));
+                }
+            }
+        }
+
+        /// <summary>A mail from the game's staff that carries gems.</summary>
+        public void Mail(int toPlayerId, int gem)
+        {
+            lock (m_lock)
+            {
+                ServerPlayer p = m_players.First(o => o.Id == toPlayerId);
+                p.Gem += gem;
+                PushJson(p, 14, "邮件", Obj("gem", p.Gem, "AddGem", gem));
+            }
+        }
+
+        void PushJson(ServerPlayer to, int type, string title, Dictionary<string, object> data)
+        {
+            to.Messages.Add(new ServerMessage { Id = m_nextMessageId++, Type = type, Title = title, Msg = JsonMapper.ToJson(data), Json = 1 });
+        }
+
         static object Pay(ServerPlayer p, int money, int sunrex, int gem)
         {
             if (p.Money < money)
@@ -492,6 +531,8 @@ namespace XHeroServer
                         "sendNickname", m.Sender == null ? string.Empty : m.Sender.NickName, "msg", m.Msg,
                         "msg_time", DateTime.Now.ToString("yyyy-MM-dd HH:mm"), "json", m.Json));
                 }
+                // Messages that carry their change (json) are applied on fetch, not claimed: they go once.
+                p.Messages.RemoveAll(m => m.Json == 1 && m.Id > last);
                 return Obj("messages", messages);
             });
             On("PushMsg/ReceiveFriendGiveStrength.php", (p, req) =>

@@ -73,7 +73,8 @@ namespace XHeroServer
 
         /// <summary>
         /// A new player owns every hero and ballista item, the first of each unlocked (level 1)
-        /// and equipped (hero in slot 1, ballista in slot 2), the others at level 0.
+        /// and equipped (hero in slot 1, ballista in slot 2), the others at level 0; and the main
+        /// tower, IB01 at level 1, whose level the ballista upgrades raise.
         /// </summary>
         public ServerPlayer()
         {
@@ -83,6 +84,7 @@ namespace XHeroServer
                 AddItem(GameServer.Id(heroes[i]), i == 0 ? 1 : 0, i == 0 ? 1 : 0, 1);
             for (int i = 0; i < ballistas.Length; i++)
                 AddItem(GameServer.Id(ballistas[i]), i == 0 ? 1 : 0, i == 0 ? 2 : 0, 1);
+            AddItem(GameServer.Id("IB01"), 1, 0, 1);
         }
 
         /// <summary>A material (an "IB" id) stacks on the item of its type; anything else is a new item.</summary>

@@ -25,6 +25,7 @@ public static class Host
         EngineHost.RegisterScene(FirstScene, BuildFirstScene);
         RegisterAppUpdateUI();
         Screens.RegisterLoginUI();
+        Screens.RegisterMainUI();
     }
 
     /// <summary>Loads the first scene and runs frames of a thirtieth of a second.</summary>

@@ -2,7 +2,7 @@
 // screen's objects (the paths its script looks up) as a prefab of the screen's name.
 using UnityEngine;
 
-public static class Screens
+public static partial class Screens
 {
     /// <summary>The object at the path under root, made with its parents where missing.</summary>
     public static GameObject Node(GameObject root, string path)

@@ -1,9 +1,10 @@
+extern alias server;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using UnityEngine;
-using XHeroServer;
+using server::XHeroServer;
 using Xunit;
 
 /// <summary>
@@ -26,7 +27,13 @@ public static class Game
         Host.Setup(Persistent, "127.0.0.1:" + Server.Port);
         EngineHost.LoadFirstScene(Host.FirstScene);
         Until(() => LoginUI.Instance != null && SceneMgr.IsLoadingDone, "the first login scene");
+        StartMusic = AudioSystem.GetCurMusicName();
+        StartProgress = SceneMgr.LoadingProgressShow;
     }
+
+    /// <summary>The music and the loading progress when the start reached the login scene.</summary>
+    public static readonly string StartMusic;
+    public static readonly float StartProgress;
 
     public static void Frames(int count)
     {
@@ -40,7 +47,9 @@ public static class Game
         Stopwatch watch = Stopwatch.StartNew();
         while (!condition())
         {
-            Assert.True(watch.ElapsedMilliseconds < 20000, "timed out waiting for " + what);
+            if (watch.ElapsedMilliseconds > 20000)
+                lock (Log)
+                    Assert.Fail("timed out waiting for " + what + "; the log ends:\n" + string.Join("\n", Log.GetRange(Math.Max(0, Log.Count - 12), Math.Min(12, Log.Count))));
             EngineHost.Frame(1f / 30f);
             System.Threading.Thread.Sleep(1);
         }
@@ -69,6 +78,38 @@ public static class Game
         UICamera.Notify(go, "OnPress", true);
         UICamera.Notify(go, "OnPress", false);
         UICamera.Notify(go, "OnClick", null);
+    }
+
+    /// <summary>
+    /// Another player, registered and logged in through the server's protocol, with a score
+    /// uploaded when above 0; its id.
+    /// </summary>
+    public static int OtherPlayer(string nick, int score)
+    {
+        string account = "other" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        Call("Account.php", "username", account, "password", "secret99", "nickName", nick + account.Substring(5));
+        string session = (string)Call("Login.php", "username", account, "password", "secret99")["sessionid"];
+        if (score > 0)
+            Call("UploadScore.php", "sessionid", session, "score", score);
+        return (int)Call("EnterGame.php", "sessionid", session)["selfBaseInfo"]["id"];
+    }
+
+    static LitJson.JsonData Call(string path, params object[] keyValues)
+    {
+        Dictionary<string, object> request = new Dictionary<string, object>();
+        for (int i = 0; i < keyValues.Length; i += 2)
+            request[(string)keyValues[i]] = keyValues[i + 1];
+        PostStream post = new PostStream();
+        post.BeginWrite(true);
+        post.Write("json", LitJson.JsonMapper.ToJson(request));
+        post.EndWrite();
+        PostStream reply = new PostStream();
+        reply.BeginRead(true, Server.Post(path, post.BYTES));
+        string error = string.Empty, json = "{}";
+        reply.ReadString(ref error);
+        Assert.Contains("\"error\":0", error);
+        reply.ReadString(ref json);
+        return LitJson.JsonMapper.ToObject(json);
     }
 
     public static void Type(string path, string text)

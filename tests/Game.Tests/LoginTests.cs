@@ -58,7 +58,7 @@ public class LoginTests
     public void EnterGameLoadsThePlayerAndOpensTheMainScene()
     {
         Login.IntoGame();
-        Assert.Equal(8, DataMgr.PlayerSelf.ItemList.Count);
+        Assert.Equal(9, DataMgr.PlayerSelf.ItemList.Count);
         Assert.Equal(2000, DataMgr.PlayerSelf.Prop.Get<int>(PlayerPropType.money));
         Assert.Equal(XUtil.IDStrToInt("UA01"), DataMgr.PlayerSelf.MyHero.unitTypeId);
         Assert.True(Game.Logged("LoadUISceneAsync: MainUI"));

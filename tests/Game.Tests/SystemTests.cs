@@ -4,6 +4,12 @@ using Xunit;
 
 public class SystemTests
 {
+    public SystemTests()
+    {
+        // The game's log and resource manager run inside the started game.
+        Game.Frames(1);
+    }
+
     [Fact]
     public void LogWritesEachMessageToTheLogFile()
     {

@@ -36,6 +36,7 @@ public class UpdateTests
         Write(server, "ab/android/misc/C.ab", "C");
 
         string oldStreaming = EngineHost.StreamingAssetsPath, oldPersistent = EngineHost.PersistentDataPath;
+        ABDependInfoDict oldDepends = ResourceManager.Instance.kLocalDependInfoDict;
         EngineHost.Platform = RuntimePlatform.Android;
         EngineHost.Reachability = NetworkReachability.ReachableViaCarrierDataNetwork;
         EngineHost.StreamingAssetsPath = streaming;
@@ -77,6 +78,7 @@ public class UpdateTests
             EngineHost.PersistentDataPath = oldPersistent;
             Game.Server.DataRoot = null;
             ArchivePath.Init();
+            ResourceManager.Instance.kLocalDependInfoDict = oldDepends;
         }
     }
 }
