@@ -68,23 +68,24 @@ public class AwardObtainUI : Singleton<AwardObtainUI>
         m_task = task;
         m_taskId = m_task.Prop.Get<int>(TaskPropType.id);
 
-        // Only ids 0, 1 and 2 set a title; any other id keeps the previous text.
-        if (m_taskId == 0)
-        {
-            m_titleLabel.text = "成就任务奖励";
-        }
-        else if(m_taskId == 1)
-        {
-            m_titleLabel.text = "每日任务奖励";
-        }
-        else if (m_taskId == 2)
-        {
-            m_titleLabel.text = "成长任务奖励";
-        }
-
         // The amounts come from the task config; a zero amount hides that reward.
         TaskCfgProp cfg = DataMgr.TaskCfgs.GetCfg(m_taskId);
         m_taskType = cfg.Get<int>(TaskCfgPropType.iTaskType);
+
+        // The title follows the task type (achievement 0, daily 1, growth 2); any other type
+        // keeps the previous text.
+        if (m_taskType == 0)
+        {
+            m_titleLabel.text = "成就任务奖励";
+        }
+        else if(m_taskType == 1)
+        {
+            m_titleLabel.text = "每日任务奖励";
+        }
+        else if (m_taskType == 2)
+        {
+            m_titleLabel.text = "成长任务奖励";
+        }
         m_goldNum = cfg.Get<int>(TaskCfgPropType.iGiveGold);
         m_gemNum = cfg.Get<int>(TaskCfgPropType.iGiveGem);
         m_sunrexNum = cfg.Get<int>(TaskCfgPropType.iGiveSunrex);

@@ -112,7 +112,7 @@ public class Task
     /// </summary>
     public void InitDataAfterGetData()
     {
-        List<KeyValuePair<string, string>> data = Prop.Get<List<KeyValuePair<string, string>>>(TaskPropType.taskdata);
+        List<JSON_TaskData> data = Prop.Get<List<JSON_TaskData>>(TaskPropType.taskdata);
         if (data == null || data.Count == 0)
         {
             return;
@@ -272,7 +272,7 @@ public class Task
             task.Prop.Set<int>(TaskPropType.isobtain, 0);
             List<KeyValuePair<string, string>> data = new List<KeyValuePair<string, string>>();
             data.Add(new KeyValuePair<string, string>(task.m_curProgress.ToString(), task.m_taskProgress.ToString()));
-            task.Prop.Set<List<KeyValuePair<string, string>>>(TaskPropType.taskdata, data);
+            task.Prop.Set<List<JSON_TaskData>>(TaskPropType.taskdata, null);
             if (!string.IsNullOrEmpty(DataMgr.SessionID))
             {
                 NetSaveTaskProgress.SaveTaskProgress(kv.Key, (int)TaskType.TaskEveryDay, 0, 0, data);

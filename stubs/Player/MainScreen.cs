@@ -154,19 +154,19 @@ public static partial class Screens
         Button(grow, "bk/Gobtn");
         grow.AddComponent<TaskGrowupUI>();
 
-        GameObject award = Node(root, "AwardObtainUI");
-        Hidden(award, "AwardObtainUI");
-        Rewards(award, "AwardObtainUI/Reward");
-        Button(award, "AwardObtainUI/Btn/Obtain");
-        Add<UILabel>(award, "AwardObtainUI/Title");
-        award.AddComponent<AwardObtainUI>();
+        // The award and new-task pop-ups are panels of the main screen whose scripts sit on its
+        // root, so that MainUI sees a panel off while its script still runs.
+        Hidden(root, "AwardObtainUI");
+        Rewards(root, "AwardObtainUI/Reward");
+        Button(root, "AwardObtainUI/Btn/Obtain");
+        Add<UILabel>(root, "AwardObtainUI/Title");
+        root.AddComponent<AwardObtainUI>();
 
-        GameObject growNew = Node(root, "GrowNewTaskUI");
-        Hidden(growNew, "GrowNewTaskUI");
-        Labels(growNew, "GrowNewTaskUI/Title", "GrowNewTaskUI/Target");
-        Rewards(growNew, "GrowNewTaskUI/Reward");
-        Buttons(growNew, "GrowNewTaskUI/Btn/Cancel", "GrowNewTaskUI/Btn/Goto");
-        growNew.AddComponent<GrowNewTaskUI>();
+        Hidden(root, "GrowNewTaskUI");
+        Labels(root, "GrowNewTaskUI/Title", "GrowNewTaskUI/Target");
+        Rewards(root, "GrowNewTaskUI/Reward");
+        Buttons(root, "GrowNewTaskUI/Btn/Cancel", "GrowNewTaskUI/Btn/Goto");
+        root.AddComponent<GrowNewTaskUI>();
     }
 
     static void MessagePanel(GameObject root, GameObject messageItem)

@@ -74,7 +74,11 @@ public static class Game
     /// <summary>A tap on the object, as NGUI delivers it.</summary>
     public static void Tap(string path)
     {
-        GameObject go = Find(path);
+        Tap(Find(path));
+    }
+
+    public static void Tap(GameObject go)
+    {
         UICamera.Notify(go, "OnPress", true);
         UICamera.Notify(go, "OnPress", false);
         UICamera.Notify(go, "OnClick", null);
