@@ -26,6 +26,7 @@ public static class Host
         RegisterAppUpdateUI();
         Screens.RegisterLoginUI();
         Screens.RegisterMainUI();
+        Screens.RegisterBattle();
     }
 
     /// <summary>Loads the first scene and runs frames of a thirtieth of a second.</summary>
