@@ -9,6 +9,7 @@ public class EngineTests
     [Fact]
     public void DelayActiveHidesItsObjectAfterItsTime()
     {
+        Time.timeScale = 1;
         GameObject go = new GameObject("effect");
         go.SetActive(false);
         DelayActive delay = go.AddComponent<DelayActive>();
