@@ -224,12 +224,14 @@ public static partial class Screens
 
             GameObject towers = Node(root, "TowerChange");
             Add<UISprite>(towers, "Energy");
+            // The tower icons sit in the screen's lower right corner (the UI camera shows y in -1..1).
             Add<UISprite>(towers, "towerPos1/towerBig");
-            Add<SphereCollider>(towers, "towerPos1/towerBig");
+            Add<SphereCollider>(towers, "towerPos1/towerBig").radius = 0.1f;
             Add<UISprite>(towers, "towerPos1/towerSmall");
-            Add<SphereCollider>(towers, "towerPos1/towerSmall");
+            Add<SphereCollider>(towers, "towerPos1/towerSmall").radius = 0.06f;
             for (int i = 1; i <= 3; i++)
             {
+                Node(towers, "towerPos" + i).transform.localPosition = new Vector3(1.7f - 0.25f * i, -0.85f, 0);
                 GameObject tower = Node(towers, "towerPos" + i + "/tower" + i);
                 tower.AddComponent<UISprite>();
                 tower.AddComponent<SphereCollider>();
@@ -237,7 +239,15 @@ public static partial class Screens
                 tower.AddComponent<TowerIDUI>().m_TowerD = "ID0" + i;
             }
             towers.AddComponent<TowerChangeUI>();
+            Node(root, "SkillAnimation").AddComponent<SkillAnimation>();
             root.AddComponent<BattleUI>();
         });
+        // The hero's big-skill screen (UA01's taps) and the tap-to-escape prompt of the freezes.
+        EngineHost.RegisterPrefab("SkillPlayPlane", root =>
+        {
+            UIRootOf(root);
+            Button(root, "click_circle");
+        });
+        EngineHost.RegisterPrefab("QuickClick", root => Add<UILabel>(root, "label"));
     }
 }

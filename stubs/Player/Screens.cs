@@ -30,12 +30,15 @@ public static partial class Screens
         return c != null ? c : go.AddComponent<T>();
     }
 
-    /// <summary>A tappable NGUI button: sprite, collider, UIButton.</summary>
+    /// <summary>
+    /// A tappable NGUI button: sprite, collider, UIButton. Taps reach it through UICamera; its
+    /// collider has no size, so rays aimed at the field pass the stand-in screen.
+    /// </summary>
     public static GameObject Button(GameObject root, string path)
     {
         GameObject go = Node(root, path);
         go.AddComponent<UISprite>();
-        go.AddComponent<BoxCollider>();
+        go.AddComponent<BoxCollider>().size = Vector3.zero;
         go.AddComponent<UIButton>();
         return go;
     }

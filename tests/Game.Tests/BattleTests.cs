@@ -6,9 +6,16 @@ using Xunit;
 public class BattleTests
 {
     /// <summary>A new player in the battle of the map, entered from its details on the main screen.</summary>
-    public static void Enter(string map)
+    public static void Enter(string map, string hero = "IA01")
     {
         Login.IntoGame();
+        if (hero != "IA01")
+        {
+            // The hero unlocked and worn, as the strengthen screen leaves it.
+            int id = Player.GetFirstItemByTypeID(XUtil.IDStrToInt(hero));
+            DataMgr.PlayerSelf.ItemList[id].Prop.Set<int>(ItemPropType.experience, 1);
+            DataMgr.PlayerSelf.Equips[(int)EquipPos.PosHero] = id;
+        }
         Game.Until(() => MainUI.Instance != null, "the main screen");
         MainUI.Instance.ShowMapInfoUI(XUtil.IDStrToInt(map));
         Game.Tap("UI Root/MapUI/btn_getin");
@@ -52,5 +59,90 @@ public class BattleTests
         Assert.True(DataMgr.PlayerSelf.Prop.Get<int>(PlayerPropType.money) > money);
         Assert.True(BattleUI.Instance.Score > Battle.Instance.m_score);
         Assert.Equal(BattleUI.Instance.Score.ToString(), Game.Find("UI Root/scorePanel/bk/score").GetComponent<UILabel>().text);
+    }
+
+    /// <summary>Holds the pointer (mouse button 0) over the monster's place on the field.</summary>
+    static void AimAt(Monster monster)
+    {
+        EngineHost.SetMousePosition(Camera.main.WorldToScreenPoint(monster.transform.position));
+        EngineHost.SetMouseButton(0, true);
+    }
+
+    [Fact]
+    public void TheTowerFiresWhereThePlayerHoldsAndItsMissilesHitTheMonsters()
+    {
+        Enter("MA01");
+        Battle.Instance.m_hero.UseAction = false;
+        Game.Until(() => Spawner.LiveEnemyList.Exists(m => m.IsInDamageZone()), "a monster in range");
+        Monster target = Spawner.LiveEnemyList.Find(m => m.IsInDamageZone());
+        float hp = target.GetCurHp();
+        try
+        {
+            bool fired = false;
+            Game.Until(() =>
+            {
+                if (target)
+                    AimAt(target);
+                fired |= Object.FindObjectsOfType<Missile>().Length > 0;
+                return !target || target.GetCurHp() < hp;
+            }, "a tower missile's hit");
+            Assert.True(fired);
+        }
+        finally
+        {
+            EngineHost.SetMouseButton(0, false);
+        }
+    }
+
+    [Fact]
+    public void TheHeroAttacksOnItsOwnAndItsBigSkillHitsEveryMonster()
+    {
+        Enter("MA01");
+        Game.Until(() => Spawner.DeadEnemy > 0, "the hero's first kill");
+        Game.Until(() => Spawner.LiveEnemyList.FindAll(m => m.IsInDamageZone()).Count >= 2, "monsters on the field");
+        Dictionary<Monster, float> hp = new Dictionary<Monster, float>();
+        foreach (Monster m in Spawner.LiveEnemyList.FindAll(m => m.IsInDamageZone()))
+            hp[m] = m.GetCurHp();
+        Hero hero = Battle.Instance.m_hero;
+        Assert.Equal(1f, TowerChangeUI.Instance.GetHeroEnergy());
+
+        Game.Until(() => hero.CurState == UnitState.Idle, "the hero at rest");
+        Game.Tap("UI Root/specialSkill_btn");
+        Assert.Equal(UnitState.Spell, hero.CurState);
+        Assert.Equal(0f, TowerChangeUI.Instance.GetHeroEnergy());
+        Game.Until(() => hero.CurState != UnitState.Spell, "the big skill's end");
+        foreach (KeyValuePair<Monster, float> kv in hp)
+            Assert.True(!kv.Key || kv.Key.CurState == UnitState.Dead || kv.Key.GetCurHp() < kv.Value, kv.Key.name + " untouched");
+    }
+
+    [Theory]
+    [InlineData("IA02")]
+    [InlineData("IA03")]
+    public void EveryHerosBigSkillEndsAndHitsTheMonstersInRange(string hero)
+    {
+        Enter("MA01", hero);
+        Hero unit = Battle.Instance.m_hero;
+        Assert.Equal(XUtil.IDStrToInt("UA0" + hero[3]), unit.Prop.Get<int>(UnitPropType.id));
+        Game.Until(() => Spawner.LiveEnemyList.FindAll(m => m.IsInDamageZone()).Count >= 2 && unit.CurState == UnitState.Idle, "monsters on the field");
+        Dictionary<Monster, float> hp = new Dictionary<Monster, float>();
+        foreach (Monster m in Spawner.LiveEnemyList.FindAll(m => m.IsInDamageZone()))
+            hp[m] = m.GetCurHp();
+        Game.Tap("UI Root/specialSkill_btn");
+        try
+        {
+            // UA02 cuts the monsters the pointer sweeps over.
+            Game.Until(() =>
+            {
+                Monster target = Spawner.LiveEnemyList.Find(m => m.IsInDamageZone());
+                if (target)
+                    AimAt(target);
+                return unit.CurState != UnitState.Spell;
+            }, "the big skill's end");
+        }
+        finally
+        {
+            EngineHost.SetMouseButton(0, false);
+        }
+        Assert.Contains(hp, kv => !kv.Key || kv.Key.CurState == UnitState.Dead || kv.Key.GetCurHp() < kv.Value);
     }
 }
