@@ -13,7 +13,7 @@ public static partial class Screens
 
     static readonly string[] Bones = { "missile_shot01", "missile_shot02", "Chest Ref", "Origin Ref", "OverHead Ref", "Bip01 Footsteps", "bone02", "bone04" };
     static readonly string[] Clips = { "fidget", "fidget_normal", "walk", "attack", "attack_coming", "attack_02", "death", "deformation",
-        "spell_01_flurry", "spell_02_flurry", "spell_01_end" };
+        "spell_01_flurry", "spell_02_flurry", "spell_01_end", "spell_01_Flurry" };
 
     static GameObject At(GameObject root, string path, float x, float y, float z)
     {
@@ -51,7 +51,7 @@ public static partial class Screens
             }
             else if (kind == "UA" && name == "spell_01_end")
                 Event(clip, "OnSpellAnimationEvent", ClipLength, name);
-            else if (kind != "UA" && kind != "UD" && name.StartsWith("spell_0") && name.EndsWith("_flurry"))
+            else if (kind != "UA" && kind != "UD" && name.StartsWith("spell_0") && name.ToLower().EndsWith("_flurry"))
                 Event(clip, "OnSpellAnimationEvent", ClipLength, name.Substring(0, 8));
             else if (kind == "UD" && name == "deformation")
                 Event(clip, "OnTowerLvUpAnimationEvent", ClipLength, name);

@@ -145,4 +145,42 @@ public class BattleTests
         }
         Assert.Contains(hp, kv => !kv.Key || kv.Key.CurState == UnitState.Dead || kv.Key.GetCurHp() < kv.Value);
     }
+
+    static int Id(string id)
+    {
+        return XUtil.IDStrToInt(id);
+    }
+
+    [Fact]
+    public void MonsterSkillsCastAndTheirBuffsApplyTickAndExpire()
+    {
+        Enter("MA02");
+        Battle.Instance.m_hero.UseAction = false;
+        Monster healed = null, charger = null;
+        float last = 0, applied = 0;
+        bool healedAgain = false;
+        Game.Until(() =>
+        {
+            if (!healed && (healed = Spawner.LiveEnemyList.Find(m => m.GetBuffByTypeId(Id("BD05")) != null && m.Prop.Get<int>(UnitPropType.id) != Id("UB07"))))
+            {
+                healed.SetCurHp(healed.GetCurHp() - 50);
+                last = healed.GetCurHp();
+            }
+            if (healed)
+            {
+                healedAgain |= healed.GetCurHp() > last;
+                last = healed.GetCurHp();
+            }
+            // SB07 charges once its caster is below 75% of its life.
+            Monster hurt = Spawner.LiveEnemyList.Find(m => m.Prop.Get<int>(UnitPropType.id) == Id("UB07") && m.IsInDamageZone());
+            if (hurt && hurt.GetCurHp() > 100)
+                hurt.SetCurHp(100);
+            if (!charger && (charger = Spawner.LiveEnemyList.Find(m => m.GetBuffByTypeId(Id("BD03")) != null)))
+                applied = Time.time;
+            return healedAgain && charger;
+        }, "the halo's heal and the charge's buff");
+        Assert.Equal(Id("UB07"), charger.Prop.Get<int>(UnitPropType.id));
+        Game.Until(() => !charger || charger.GetBuffByTypeId(Id("BD03")) == null, "the buff's end");
+        Assert.True(!charger || Time.time - applied >= 2.9f);
+    }
 }
