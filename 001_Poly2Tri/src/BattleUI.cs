@@ -717,7 +717,7 @@ public class BattleUI : Singleton<BattleUI>
                 changeState = false;
             }
         }
-        ButtonState.SetButtonState(m_setting, state, changeState);
+        ButtonState.SetButtonState(m_specialSkillButton, state, changeState);
     }
     void UpdateSettingButton()
     {

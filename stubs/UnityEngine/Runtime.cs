@@ -11,10 +11,16 @@ namespace UnityEngine
     {
         static float s_timeScale = 1f;
 
+        static Time()
+        {
+            fixedDeltaTime = 0.02f;
+        }
+
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float fixedDeltaTime { get { return deltaTime; } }
+        /// <summary>The fixed step of the project's time settings; the time scale doesn't change it.</summary>
+        public static float fixedDeltaTime { get; private set; }
         public static float fixedTime { get { return time; } }
         public static int frameCount { get; private set; }
 

@@ -183,4 +183,60 @@ public class BattleTests
         Game.Until(() => !charger || charger.GetBuffByTypeId(Id("BD03")) == null, "the buff's end");
         Assert.True(!charger || Time.time - applied >= 2.9f);
     }
+
+    [Fact]
+    public void PauseResumeReviveForGemsPickUpCoinsAndBuffsAndQuitToMain()
+    {
+        Enter("MA02");
+        Battle.Instance.m_hero.UseAction = false;
+        Game.Until(() => Spawner.LiveEnemyList.Exists(m => m.CurState == UnitState.Walk), "a walking monster");
+        Monster walker = Spawner.LiveEnemyList.Find(m => m.CurState == UnitState.Walk);
+        Game.Tap("UI Root/Btn_setting");
+        Assert.True(Game.Find("UI Root/stopPanel").activeSelf);
+        Vector3 at = walker.transform.position;
+        Game.Frames(10);
+        Assert.Equal(at, walker.transform.position);
+        Game.Tap("UI Root/stopPanel/bk/btn_return");
+        Game.Until(() => Time.timeScale == 1, "the count-down's end");
+        Game.Frames(2);
+        Assert.True(!walker || walker.transform.position != at);
+
+        // A monster that drops a buff item killed where the hero stands idle.
+        Monster dropper = null;
+        Game.Until(() => (dropper = Spawner.LiveEnemyList.Find(m => m.Prop.Get<int>(UnitPropType.id) == Id("UB05") && m.IsInDamageZone())) != null, "the buff carrier in range");
+        dropper.SetDamage(Battle.Instance.m_hero, 10000);
+        BuffItem item = null;
+        Game.Until(() => Battle.Instance.BattleMoney > 0 && (item = System.Linq.Enumerable.FirstOrDefault(Object.FindObjectsOfType<BuffItem>())) != null, "a coin picked up and a buff dropped");
+        BuffItemType type = item.Type;
+        Battle.Instance.SetCurHp(Battle.Instance.GetCurMaxHp() * 0.8f);
+        TowerChangeUI.Instance.UseHeroEnergy();
+        EngineHost.SetMousePosition(Camera.main.WorldToScreenPoint(item.transform.position));
+        EngineHost.SetMouseButton(0, true);
+        Game.Frames(2);
+        EngineHost.SetMouseButton(0, false);
+        Assert.True(item == null || !item.enabled);
+        if (type == BuffItemType.Regen)
+            Assert.True(Battle.Instance.GetCurHp() > Battle.Instance.GetCurMaxHp() * 0.95f);
+        else if (type == BuffItemType.ChangeShow)
+            Assert.True(Battle.Instance.m_hero.ChangeShowBuffLevel > 0);
+        else if (type == BuffItemType.AttackSpeed)
+            Assert.NotNull(Battle.Instance.m_tower.GetBuffByTypeId(Id("BD10")));
+        else if (type == BuffItemType.SkillFill)
+            Assert.Equal(1f, TowerChangeUI.Instance.GetHeroEnergy());
+
+        int gem = DataMgr.PlayerSelf.Prop.Get<int>(PlayerPropType.gem);
+        Battle.Instance.SetCurHp(0);
+        Game.Until(() => Game.Find("UI Root/resurrection").activeSelf, "the revive offer");
+        Game.Frames(1);
+        Assert.False(Game.Find("UI Root/specialSkill_btn").GetComponent<UIButton>().enabled);
+        Game.Tap("UI Root/resurrection/bk_guanka/Fuhuo_btn");
+        Game.Until(() => Battle.Instance.m_gameState == Battle.GameState.Running, "the revived hero");
+        Assert.Equal(Battle.Instance.GetCurMaxHp(), Battle.Instance.GetCurHp());
+        Assert.Equal(gem - 20, DataMgr.PlayerSelf.Prop.Get<int>(PlayerPropType.gem));
+        Assert.Equal(2, Battle.Instance.ReliveCount);
+
+        Game.Tap("UI Root/Btn_setting");
+        Game.Tap("UI Root/stopPanel/bk/btn_yes");
+        Game.Until(() => SceneMgr.IsLoadingDone && MainUI.Instance != null, "the main screen");
+    }
 }
