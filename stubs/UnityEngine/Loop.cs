@@ -1,6 +1,7 @@
 // Stand-in for the Unity 4 engine: the player loop. Messages by method name (Awake, OnEnable,
 // Start, Update, LateUpdate, FixedUpdate, OnGUI, OnDisable, OnDestroy), coroutines, Invoke,
-// Destroy at the end of the frame and scene loads. The host calls EngineHost.Frame once a frame.
+// Destroy at the end of the frame, scene loads, and OnRenderImage for the image effects of each
+// camera (nothing is drawn). The host calls EngineHost.Frame once a frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -253,12 +254,39 @@ namespace UnityEngine
             RunCoroutines(false);
             Animation.StepAll();
             CallAll("LateUpdate");
+            RenderCameras();
             CallAll("OnGUI");
             s_inEndOfFrame = true;
             RunCoroutines(true);
             s_inEndOfFrame = false;
             RunDestroys();
             RunLevelLoads();
+        }
+
+        /// <summary>
+        /// Nothing is drawn; each enabled camera hands its (empty) image to the image effects on
+        /// its object, as the engine calls OnRenderImage after rendering.
+        /// </summary>
+        static void RenderCameras()
+        {
+            foreach (Camera camera in Running<Camera>())
+            {
+                foreach (Component c in camera.gameObject.m_components.ToArray())
+                {
+                    MonoBehaviour mb = c as MonoBehaviour;
+                    MethodInfo m = mb != null && mb.IsRunning ? mb.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
+                    if (m == null || m.GetParameters().Length != 2)
+                        continue;
+                    try
+                    {
+                        m.Invoke(mb, new object[] { null, null });
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        Debug.LogException(e.InnerException);
+                    }
+                }
+            }
         }
 
         static void CallAll(string message)

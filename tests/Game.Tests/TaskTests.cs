@@ -15,6 +15,13 @@ public class TaskTests
         return XUtil.IDStrToInt(id);
     }
 
+    /// <summary>The progress the server sent back for the task.</summary>
+    static string SavedProgress(Task task)
+    {
+        List<JSON_TaskData> data = task.Prop.Get<List<JSON_TaskData>>(TaskPropType.taskdata);
+        return data == null || data.Count == 0 ? null : data[0].Key;
+    }
+
     static string Text(Transform t, string path)
     {
         return t.Find(path).GetComponent<UILabel>().text;
@@ -90,7 +97,7 @@ public class TaskTests
         string account = DataMgr.PlayerSelf.Prop.Get<string>(PlayerPropType.accountName);
         Task daily = Task.EveryActiveDayTaskList[Id("TD03")];
         TaskTriggerMgr.TriggerUseMoney(300);
-        Game.Until(() => daily.GetCurProgress() == 300, "the saved progress");
+        Game.Until(() => SavedProgress(daily) == "300", "the saved progress");
         Assert.False(Task.IsThisTaskFinished(Id("TD03")));
         TaskTriggerMgr.TriggerUseMoney(300);
         Game.Until(() => Task.IsThisTaskFinished(Id("TD03")), "the finished task");
