@@ -79,6 +79,7 @@ public static class Host
         audio.SetActive(true);
         Screens.Add<ShowDeviceInfo>(dataMgr, "ShowDeviceInfo");
         Screens.Add<XHeroGameConfig>(dataMgr, "XHeroGameConfig");
+        Screens.BuildGuide();
     }
 
     /// <summary>Resources/UpdateUI/AppUpdateUI: the update screen with the children AppUpdateUI.Init finds.</summary>

@@ -68,6 +68,12 @@ public static partial class Screens
     {
         RewardPopup<LoginRewardUI>("LoginRewardUI");
         RewardPopup<RankRewardUI>("RankRewardUI");
+        EngineHost.RegisterPrefab("RelinkUI", root =>
+        {
+            Button(root, "button");
+            Add<UILabel>(root, "Label");
+            root.AddComponent<RelinkUI>();
+        });
         EngineHost.RegisterPrefab("ShopTipUI", root =>
         {
             Buttons(root, "panel/button_ok", "panel/button_cancel");

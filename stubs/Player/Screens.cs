@@ -77,4 +77,25 @@ public static partial class Screens
             root.AddComponent<LoginUI>();
         });
     }
+
+    /// <summary>
+    /// The first scene's tutorial objects: the guide panel (PrimaryGuideUI and the offer it shows)
+    /// holding XHero/GuidePanelEx with the zone that waits for the first monster.
+    /// </summary>
+    public static void BuildGuide()
+    {
+        GameObject guide = new GameObject("PrimaryGuideUI");
+        UIRootOf(guide);
+        Node(guide, "XHero/GuidePanelEx/TriggerZone").transform.position = new Vector3(0, 0, 15);
+        Add<Camera>(guide, "GuideCamera").enabled = false;
+        Add<UISprite>(guide, "label_tips/Sprite");
+        Add<UILabel>(guide, "label_tips/Label");
+        Add<BoxCollider>(guide, "Collider");
+        foreach (string part in new[] { "BlackZone", "MainSprite", "Hand", "HightLightSprite" })
+            Add<UISprite>(guide, part);
+        GameObject confirm = Hidden(guide, "confirm");
+        Buttons(confirm, "bk/btn_confirm", "bk/btn_return");
+        confirm.AddComponent<GuideConfirmUI>();
+        guide.AddComponent<PrimaryGuideUI>();
+    }
 }

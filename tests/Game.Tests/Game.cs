@@ -98,7 +98,8 @@ public static class Game
         return (int)Call("EnterGame.php", "sessionid", session)["selfBaseInfo"]["id"];
     }
 
-    static LitJson.JsonData Call(string path, params object[] keyValues)
+    /// <summary>A request of another client to the server, through its protocol; the reply.</summary>
+    public static LitJson.JsonData Call(string path, params object[] keyValues)
     {
         Dictionary<string, object> request = new Dictionary<string, object>();
         for (int i = 0; i < keyValues.Length; i += 2)
@@ -157,12 +158,21 @@ public static class Login
         Game.Until(() => LoginUI.Instance.m_chooseSvrUI.activeSelf, "the login reply");
     }
 
+    /// <summary>
+    /// The logged-in account has done the tutorial (on another device): the game skips its offer.
+    /// </summary>
+    public static void FinishedTheGuide()
+    {
+        Game.Call("SavePlayerPrefs.php", "sessionid", DataMgr.SessionID, "playerPref_key", PrimaryGuideUI.GuideKey, "playerPref_value", "27");
+    }
+
     /// <summary>A new account, logged in and in the game (the main scene asked for).</summary>
     public static void IntoGame()
     {
         Open();
         string account = Register("hero");
         LogIn(account, "secret99");
+        FinishedTheGuide();
         Game.Tap("UI Root/enter/button_enter");
         Game.Until(() => DataMgr.PlayerSelf.ItemList.Count > 0 && !SceneMgr.IsLoadingDone, "the main scene loading");
         Game.Until(() => SceneMgr.IsLoadingDone, "the main scene");

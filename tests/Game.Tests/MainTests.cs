@@ -155,4 +155,52 @@ public class MainTests
         Game.Tap("UI Root/ShopView/bk/confirm/bk/btn_confirm");
         Assert.True(Game.Find("UI Root/ShopView/bk/prompt").activeSelf);
     }
+
+    [Fact]
+    public void MusicAndSoundsPlayByName()
+    {
+        Login.IntoGame();
+        Game.Until(() => AudioSystem.GetCurMusicName() == "zhujiemian", "the main screen's music");
+        ResourceCache.FreeCache("Audio/button2");
+        Game.Tap("UI Root/function_button/button_setting");
+        Assert.True(ResourceCache.IsInCache("Audio/button2"));
+        Game.Find("UI Root/function_button/button_task").AddComponent<AudioPlay>().m_audioName = "kit";
+        ResourceCache.FreeCache("Audio/kit");
+        Game.Tap("UI Root/function_button/button_task");
+        Assert.True(ResourceCache.IsInCache("Audio/kit"));
+
+        AudioSystem.SetSoundVolume(SoundType.BGM, 0.5f);
+        Assert.Equal(0.5f, AudioSystem.GetSoundVolume(SoundType.BGM));
+        AudioSystem.PauseAllSound();
+        Assert.Null(AudioSystem.GetCurMusicName());
+        AudioSystem.PlayAllSound();
+        Assert.Equal("zhujiemian", AudioSystem.GetCurMusicName());
+        AudioSystem.SetSoundVolume(SoundType.BGM, 1f);
+    }
+
+    [Fact]
+    public void ALoginElsewhereAsksToReconnectWhichLogsInAgainAndFiveIdleMinutesQuit()
+    {
+        Login.IntoGame();
+        string account = DataMgr.PlayerSelf.Prop.Get<string>(PlayerPropType.accountName);
+        string session = DataMgr.SessionID;
+        Game.Call("Login.php", "username", account, "password", "secret99");
+        Game.Until(() => RelinkUI.Instance != null, "the reconnect prompt");
+        Game.Frames(1);
+        Assert.Contains("你的账号在别处登陆", Game.Find("RelinkUI(Clone)/Label").GetComponent<UILabel>().text);
+        Game.Tap("RelinkUI(Clone)/button");
+        Game.Until(() => SceneMgr.IsLoadingDone && LoginUI.Instance != null && LoginUI.Instance.m_chooseSvrUI.activeSelf, "the automatic login");
+        Assert.NotEqual(session, DataMgr.SessionID);
+        Game.Tap("UI Root/enter/button_enter");
+        Game.Until(() => SceneMgr.IsLoadingDone && MainUI.Instance != null, "the main screen again");
+
+        EngineHost.QuitRequested = false;
+        for (int i = 0; i < 290 && !EngineHost.QuitRequested; i++)
+            EngineHost.Frame(1f);
+        Assert.False(EngineHost.QuitRequested);
+        for (int i = 0; i < 20 && !EngineHost.QuitRequested; i++)
+            EngineHost.Frame(1f);
+        Assert.True(EngineHost.QuitRequested);
+        EngineHost.QuitRequested = false;
+    }
 }
