@@ -313,7 +313,7 @@ public class HeroStrUI : MonoBehaviour
             return;
         }
 
-        ButtonState.SetButtonState(m_btnStrenthen, false);
+        ButtonState.SetButtonState(m_btnUnlock, false);
 
 
 		NetItemStrength.ItemStrength(m_curHeroID, m_unlockGold, m_unlockSunrex, m_unlockGem, 1, null, HeroStrUnlockCallBack);
@@ -336,7 +336,7 @@ public class HeroStrUI : MonoBehaviour
 
     void HeroStrUnlockCallBack(bool ok)
     {
-        ButtonState.SetButtonState(m_btnStrenthen, true);
+        ButtonState.SetButtonState(m_btnUnlock, true);
         if (ok)
         {
             // Task progress is triggered before the panel refreshes, and only on success.

@@ -206,6 +206,8 @@ public class HttpReqMgr : Singleton<HttpReqMgr>
                 Debug.Log("CUR SERVER IP: [NO NETWORK]");                
                 XUtil.ShowErrorTip("当前没有可用的网络, 继续重新检查网络状况");
                 
+                // The next round counts its own failures.
+                m_deadServerCount = 0;
                 TestValidServer();
             }
 		}

@@ -106,7 +106,7 @@ public class SB17 : Skill
         this.AddSpellEffect(Battle.Instance.m_hero.gameObject);
 
         GameObject missileHitObj = ResourceCache.LoadEffect(m_missileHitEffect, string.Empty);
-        XUtil.AddEffect(m_unit.gameObject, missileHitObj, "Chest\u00A0Ref");
+        XUtil.AddEffect(m_unit.gameObject, missileHitObj, "Chest Ref");
 
         // y is zeroed so the hero stays at the caster's height. The offset is a full 3 units only
         // when the caster faces level.

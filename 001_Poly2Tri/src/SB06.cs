@@ -42,7 +42,7 @@ public class SB06 : Skill
 			{
 				var diff = enemy.transform.position - monster.transform.position;
 				float distSqrt = diff.sqrMagnitude;
-				if (distSqrt <= dist && enemy.IsInDamageZone())
+				if (distSqrt <= dist * dist && enemy.IsInDamageZone())
 				{
 					if (enemy.SetDamage(m_unit, damage))
 					{
@@ -66,7 +66,7 @@ public class SB06 : Skill
 				var tower = Singleton<Battle>.Instance.m_tower;
 				var diff = tower.transform.position - monster.transform.position;
 				float distSqrt = diff.sqrMagnitude;
-				if (distSqrt <= dist)
+				if (distSqrt <= dist * dist)
 				{
 					// The tower takes fDamagePercent directly, not the computed damage.
 					Battle.BeDamage(monster, m_skillCfgProp.Get<float>(SkillCfgPropType.fDamagePercent));

@@ -17,10 +17,10 @@ public class BattleRulesTests
         Battle.Instance.m_hero.UseAction = false;
     }
 
-    /// <summary>A small monster put on the field at the point, as the GM panel spawns one.</summary>
-    static Monster Spawn(float x, float z)
+    /// <summary>A monster put on the field at the point, as the GM panel spawns one.</summary>
+    static Monster Spawn(float x, float z, string unit = "UB21")
     {
-        Monster monster = Monster.CreateMonster(new EquipedUnit(0, Id("UB21"), 1));
+        Monster monster = Monster.CreateMonster(new EquipedUnit(0, Id(unit), 1));
         monster.SpanwerToBattle(new Vector3(x, 0, z), 3, AI_MOVE_TYPE.AI_MOVE_SIMPLE, true, null);
         monster.UseAction = false;
         return monster;
@@ -160,5 +160,35 @@ public class BattleRulesTests
             Object.Destroy(tower.gameObject);
             Game.Frames(2);
         }
+    }
+
+    [Fact]
+    public void AnExplodingMonsterBlastsTheMonstersWithinItsRange()
+    {
+        Enter("MA01");
+        Battle.Instance.StopSoldier = true;
+        Game.Until(() => ResourceCache.LoadModel("UB06") != null, "the bomber's model");
+        Monster bomber = Spawn(0, 12, "UB06"), near = Spawn(3, 12), far = Spawn(8, 12);
+        Game.Frames(1);
+        float full = near.GetCurHp();
+        bomber.SetDamage(Battle.Instance.m_hero, 10000);
+        Game.Frames(2);
+        Assert.True(near.GetCurHp() < full, "a monster 3 away is inside the blast's range of 5");
+        Assert.Equal(full, far.GetCurHp());
+    }
+
+    [Fact]
+    public void TheBossHookShowsItsHitAtTheCastersChest()
+    {
+        Enter("MA03");
+        Transform hit = null;
+        Game.Until(() =>
+        {
+            foreach (Transform t in Object.FindObjectsOfType<Transform>())
+                if (t.name.StartsWith("UB04_hit02"))
+                    hit = t;
+            return hit != null;
+        }, "the hook's hit");
+        Assert.Equal("Chest Ref", hit.parent.name);
     }
 }

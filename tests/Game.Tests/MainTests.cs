@@ -89,6 +89,8 @@ public class MainTests
         Game.Tap("UI Root/strenthen/hero/hero1");
         Assert.True(Game.Find("UI Root/strenthen/hero/btn_unlock").activeSelf);
         Game.Tap("UI Root/strenthen/hero/btn_unlock");
+        // No second unlock can be sent while the first waits for the server.
+        Assert.False(Game.Find("UI Root/strenthen/hero/btn_unlock").GetComponent<UIButton>().enabled);
         Game.Until(() => ItemOf("IA02").Prop.Get<int>(ItemPropType.experience) == 1, "the unlocked hero");
         Assert.Equal(money - 100 - 500, Get(PlayerPropType.money));
         Assert.Equal("关羽解锁成功", Game.Find("UI Root/strenthen/tips_back/label_unlock").GetComponent<UILabel>().text);

@@ -15,4 +15,17 @@ public class StartTests
         Assert.Equal("denglu", Game.StartMusic);
         Assert.False(Game.Logged("Load Error"));
     }
+
+    [Fact]
+    public void ServerDiscoveryTriesAgainAfterEveryRoundOfFailures()
+    {
+        Game.Frames(1);
+        for (int round = 0; round < 2; round++)
+        {
+            // The server lost, and every probe of the round failed.
+            HttpReqMgr.Instance.m_serverIP = string.Empty;
+            HttpReqMgr.Instance.TestValidServerRet(false, null, null, "connection refused");
+            Game.Until(() => HttpReqMgr.IsServerOK(), "the server found again in round " + round);
+        }
+    }
 }
