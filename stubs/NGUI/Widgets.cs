@@ -207,11 +207,6 @@ public abstract class UITweener : MonoBehaviour
     float mDirection = 1f;
     float mLastTime = -1f;
 
-    public float tweenFactor
-    {
-        get { return mFactor; }
-    }
-
     public void AddOnFinished(EventDelegate.Callback del)
     {
         EventDelegate.Add(onFinished, del);

@@ -6,7 +6,7 @@ using UnityEngine;
 public static partial class Screens
 {
     /// <summary>Seconds of every clip of a placeholder model.</summary>
-    public const float ClipLength = 1f;
+    const float ClipLength = 1f;
 
     /// <summary>Lanes of the path line, each from z = 30 down to the fort at z = 3.</summary>
     const int Lanes = 15;

@@ -91,13 +91,5 @@ namespace UnityEngine
         {
             Physics.s_ignored.Add(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2));
         }
-
-        /// <summary>Destroys every object and clears the loop (between tests of one process).</summary>
-        public static void Reset()
-        {
-            Loop.Reset();
-            s_scenes.Clear();
-            QuitRequested = false;
-        }
     }
 }

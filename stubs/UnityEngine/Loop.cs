@@ -130,17 +130,21 @@ namespace UnityEngine
             foreach (GameObject child in Walk(go))
             {
                 foreach (Component c in child.m_components.ToArray())
-                {
-                    if (c.m_onEnableCalled)
-                    {
-                        c.m_onEnableCalled = false;
-                        Call(c, "OnDisable");
-                    }
-                    MonoBehaviour mb = c as MonoBehaviour;
-                    if (mb != null)
-                        StopCoroutines(mb);
-                }
+                    Disable(c);
             }
+        }
+
+        /// <summary>OnDisable for a component that had OnEnable, and its coroutines stop.</summary>
+        static void Disable(Component c)
+        {
+            if (c.m_onEnableCalled)
+            {
+                c.m_onEnableCalled = false;
+                Call(c, "OnDisable");
+            }
+            MonoBehaviour mb = c as MonoBehaviour;
+            if (mb != null)
+                StopCoroutines(mb);
         }
 
         internal static void OnEnabledChanged(Behaviour b)
@@ -179,11 +183,6 @@ namespace UnityEngine
             }
             s_methods[key] = found;
             return found;
-        }
-
-        internal static bool HasMethod(Component c, string name)
-        {
-            return FindMethod(c.GetType(), name) != null;
         }
 
         internal static void Call(Component c, string name)
@@ -494,14 +493,7 @@ namespace UnityEngine
         {
             if (c.m_destroyed)
                 return;
-            if (c.m_onEnableCalled)
-            {
-                c.m_onEnableCalled = false;
-                Call(c, "OnDisable");
-            }
-            MonoBehaviour mb = c as MonoBehaviour;
-            if (mb != null)
-                StopCoroutines(mb);
+            Disable(c);
             if (c.m_awoken)
                 Call(c, "OnDestroy");
             c.m_destroyed = true;
@@ -589,19 +581,6 @@ namespace UnityEngine
                         Awaken(c);
                 }
             }
-        }
-
-        internal static void Reset()
-        {
-            foreach (GameObject root in s_roots.ToArray())
-                DestroyNow(root);
-            s_roots.Clear();
-            s_components.Clear();
-            s_coroutines.Clear();
-            s_invokes.Clear();
-            s_destroyQueue.Clear();
-            s_pendingLoads.Clear();
-            s_levelToLoad = null;
         }
     }
 }

@@ -164,11 +164,6 @@ namespace UnityEngine
             }
         }
 
-        internal static List<Camera> allCameras
-        {
-            get { return Loop.Running<Camera>(); }
-        }
-
         float Aspect
         {
             get { return Screen.width * rect.width / (Screen.height * rect.height); }
