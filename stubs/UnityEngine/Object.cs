@@ -61,8 +61,9 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
+            // As the engine: two destroyed objects are equal, so a destroyed object equals itself.
             Object o = other as Object;
-            if (o == null && other != null)
+            if ((object)o == null && other != null)
                 return false;
             return this == o;
         }

@@ -331,13 +331,26 @@ namespace UnityEngine
         Layout = 8,
     }
 
-    /// <summary>The GUI event being handled; the loop only runs layout and repaint passes.</summary>
+    /// <summary>The GUI event being handled: the frame's mouse event from the host's input, else Repaint.</summary>
     public sealed class Event
     {
         static readonly Event s_current = new Event();
 
         public static Event current { get { return s_current; } }
-        public EventType type { get { return EventType.Repaint; } }
+
+        public EventType type
+        {
+            get
+            {
+                if (Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1) || Input.GetMouseButtonDown(2))
+                    return EventType.MouseDown;
+                if (Input.GetMouseButtonUp(0) || Input.GetMouseButtonUp(1) || Input.GetMouseButtonUp(2))
+                    return EventType.MouseUp;
+                if (Input.s_mouseMoved)
+                    return Input.GetMouseButton(0) || Input.GetMouseButton(1) || Input.GetMouseButton(2) ? EventType.MouseDrag : EventType.MouseMove;
+                return EventType.Repaint;
+            }
+        }
     }
 
     public class AndroidJavaObject

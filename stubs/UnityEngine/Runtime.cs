@@ -307,9 +307,13 @@ namespace UnityEngine
         static readonly Dictionary<KeyCode, bool> s_keys = new Dictionary<KeyCode, bool>();
         static readonly Dictionary<KeyCode, bool> s_keysPrev = new Dictionary<KeyCode, bool>();
         internal static Vector3 s_mousePosition;
+        static Vector3 s_mousePositionPrev;
+        internal static bool s_mouseMoved;
 
         internal static void BeginFrame()
         {
+            s_mouseMoved = s_mousePosition != s_mousePositionPrev;
+            s_mousePositionPrev = s_mousePosition;
             for (int i = 0; i < 3; i++)
             {
                 s_mousePrev[i] = s_mouse[i];

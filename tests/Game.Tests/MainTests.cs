@@ -197,6 +197,13 @@ public class MainTests
         Game.Until(() => SceneMgr.IsLoadingDone && MainUI.Instance != null, "the main screen again");
 
         EngineHost.QuitRequested = false;
+        for (int i = 0; i <= 360 && !EngineHost.QuitRequested; i++)
+        {
+            EngineHost.SetMouseButton(0, i % 60 == 0);
+            EngineHost.Frame(1f);
+        }
+        Assert.False(EngineHost.QuitRequested);
+        EngineHost.SetMouseButton(0, false);
         for (int i = 0; i < 290 && !EngineHost.QuitRequested; i++)
             EngineHost.Frame(1f);
         Assert.False(EngineHost.QuitRequested);

@@ -18,13 +18,19 @@ public class SocialTests
         int me = Get(PlayerPropType.id);
         int strength = Get(PlayerPropType.strength);
         Game.Server.Give(friend, me, 1, 5);
-        Game.Until(() => DataMgr.PlayerSelf.PushMessageList.Count == 1, "the fetched gift");
+        Game.Server.Give(friend, me, 10, 50);
+        Game.Until(() => DataMgr.PlayerSelf.PushMessageList.Count == 2, "the fetched gifts");
 
         Game.Tap("UI Root/function_button/button_email");
-        Assert.Equal("好友", Game.Find("UI Root/EmailUI/Panel/Grid/EmailUI/bk/label_type").GetComponent<UILabel>().text);
-        Game.Tap("UI Root/EmailUI/Panel/Grid/EmailUI/bk/btn_get");
+        Transform grid = Game.Find("UI Root/EmailUI/Panel/Grid").transform;
+        Assert.Equal(new[] { "好友赠送体力" }, Rows(grid, "friend"));
+        Assert.Equal(new[] { "好友赠送金币" }, Rows(grid, "system"));
+        Assert.Equal(2, Rows(grid, "all").Count);
+        Rows(grid, "friend");
+        Assert.Equal("好友", grid.GetChild(0).Find("bk/label_type").GetComponent<UILabel>().text);
+        Game.Tap(grid.GetChild(0).Find("bk/btn_get").gameObject);
         Game.Until(() => Get(PlayerPropType.strength) == strength + 5, "the claimed strength");
-        Assert.Empty(DataMgr.PlayerSelf.PushMessageList);
+        Assert.Single(DataMgr.PlayerSelf.PushMessageList);
         Game.Tap("UI Root/EmailUI/bk/btn_close");
 
         int gem = Get(PlayerPropType.gem);
@@ -45,6 +51,17 @@ public class SocialTests
         Game.Tap("RankRewardUI(Clone)/panel/button");
         Game.Frames(2);
         Assert.Null(GameObject.Find("RankRewardUI(Clone)"));
+    }
+
+    /// <summary>The mail list's rows after a tap on a tab: the titles of the grid's children.</summary>
+    static List<string> Rows(Transform grid, string tab)
+    {
+        Game.Tap("UI Root/EmailUI/bk/btn_" + tab);
+        Game.Frames(1);
+        List<string> titles = new List<string>();
+        for (int i = 0; i < grid.childCount; i++)
+            titles.Add(grid.GetChild(i).Find("bk/label_title").GetComponent<UILabel>().text);
+        return titles;
     }
 
     [Fact]
