@@ -200,8 +200,8 @@ public class BattleUI : Singleton<BattleUI>
     }
 
     /// <summary>
-    /// Nothing updates while the battle is in Prepare, so the intro, timeline and task panel start
-    /// only once the battle leaves that state.
+    /// Nothing updates while the battle is in Init (its scene still loading, no hero yet), so the
+    /// intro, timeline and task panel start only once the battle leaves that state.
     /// </summary>
     void Update()
     {
@@ -209,7 +209,7 @@ public class BattleUI : Singleton<BattleUI>
         {
             return;
         }
-        if (Singleton<Battle>.Instance.m_gameState == Battle.GameState.Prepare)
+        if (Singleton<Battle>.Instance.m_gameState == Battle.GameState.Init)
         {
             return;
         }

@@ -24,7 +24,7 @@ public class ScoreUI : Singleton<ScoreUI>
         {
             m_star[i] = transform.Find("bk/star" + i);
         }
-        UIEventListener.Get(transform.Find("bk/btn_return").gameObject).onClick += BtnReturn_OnClick;
+        UIEventListener.Get(transform.Find("bk/win/btn_return").gameObject).onClick += BtnReturn_OnClick;
     }
 
     public void InitScoreUI(bool win, int score, int gold, int sunrex, List<RewardItem> items, int starValue)
@@ -52,6 +52,7 @@ public class ScoreUI : Singleton<ScoreUI>
             Singleton<Battle>.Instance.m_gameState = Battle.GameState.Return;
         }
         AudioSystem.StopAllSound();
-        SceneMgr.ChangeScene(SceneType.Main);
+        // A finished level returns to the chapter map with that level chosen (MainUI.ChapterExpend).
+        SceneMgr.ChangeScene(SceneType.Main, DataMgr.CurMapType == MapType.Level ? SceneState.MapChoose : SceneState.None, null);
     }
 }

@@ -208,10 +208,11 @@ public static partial class Screens
             for (int i = 0; i < 3; i++)
                 Node(score, "bk/star" + i);
             Add<UIAsyncImage>(score, "bk/winOrLose");
-            Button(score, "bk/btn_return");
+            Button(score, "bk/win/btn_return");
             score.AddComponent<ScoreUI>();
 
             GameObject revive = Hidden(root, "resurrection");
+            Button(revive, "bk/btn_return");
             foreach (string mode in new[] { "bk_guanka", "bk_zen" })
             {
                 Labels(revive, mode + "/Player_bolder/Player_name", mode + "/Chaoyue_text", mode + "/Chaoyue_text/Jifen_text",

@@ -53,6 +53,9 @@ public static class Host
         cameraUI.AddComponent<UpdateMain>();
         cameraUI.AddComponent<UICamera>();
 
+        // The tutorial panel comes before the data manager, so that its Update runs before the
+        // scene loads of SceneMgr: a screen loaded in a frame starts before the guide hides parts of it.
+        Screens.BuildGuide();
         GameObject dataMgr = new GameObject("DataMgr");
         dataMgr.AddComponent<DataMgr>();
         GameObject backGroundCamera = new GameObject("BackGroundCamera");
@@ -79,7 +82,6 @@ public static class Host
         audio.SetActive(true);
         Screens.Add<ShowDeviceInfo>(dataMgr, "ShowDeviceInfo");
         Screens.Add<XHeroGameConfig>(dataMgr, "XHeroGameConfig");
-        Screens.BuildGuide();
     }
 
     /// <summary>Resources/UpdateUI/AppUpdateUI: the update screen with the children AppUpdateUI.Init finds.</summary>

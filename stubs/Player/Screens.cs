@@ -76,6 +76,13 @@ public static partial class Screens
                 Node(root, panel).SetActive(false);
             root.AddComponent<LoginUI>();
         });
+        // The tip every screen shows (ErrorTip.Init's label and tween).
+        EngineHost.RegisterPrefab("ErrorTip", root =>
+        {
+            root.AddComponent<UILabel>();
+            root.AddComponent<TweenPosition>().enabled = false;
+            root.AddComponent<ErrorTip>();
+        });
     }
 
     /// <summary>
@@ -93,6 +100,13 @@ public static partial class Screens
         Add<BoxCollider>(guide, "Collider");
         foreach (string part in new[] { "BlackZone", "MainSprite", "Hand", "HightLightSprite" })
             Add<UISprite>(guide, part);
+        // The four dark rectangles around a highlighted button, and one highlight per step type
+        // (type2 sizes its inner sprite).
+        for (int i = 0; i < 4; i++)
+            Add<UISprite>(guide, "BlackZone/black" + i);
+        Add<UISprite>(guide, "HightLightSprite/type1");
+        Add<UISprite>(guide, "HightLightSprite/type2/Sprite");
+        Add<UISprite>(guide, "HightLightSprite/type2");
         GameObject confirm = Hidden(guide, "confirm");
         Buttons(confirm, "bk/btn_confirm", "bk/btn_return");
         confirm.AddComponent<GuideConfirmUI>();

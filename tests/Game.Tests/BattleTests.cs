@@ -47,7 +47,8 @@ public class BattleTests
     [Fact]
     public void AWonLevelGetsItsStarsScoreAndSettlement()
     {
-        Enter("MA01");
+        // UA01, whose passive skill adds to the settled score.
+        Enter("MA01", "IA02");
         int money = DataMgr.PlayerSelf.Prop.Get<int>(PlayerPropType.money);
         Game.Until(() => Game.Find("UI Root/scorePanel").activeSelf, "the score panel");
         Assert.Equal(Battle.GameResault.Win, Battle.Instance.m_gameResault);
@@ -97,7 +98,7 @@ public class BattleTests
     [Fact]
     public void TheHeroAttacksOnItsOwnAndItsBigSkillHitsEveryMonster()
     {
-        Enter("MA01");
+        Enter("MA01", "IA02");
         Game.Until(() => Spawner.DeadEnemy > 0, "the hero's first kill");
         Game.Until(() => Spawner.LiveEnemyList.FindAll(m => m.IsInDamageZone()).Count >= 2, "monsters on the field");
         Dictionary<Monster, float> hp = new Dictionary<Monster, float>();
@@ -116,13 +117,13 @@ public class BattleTests
     }
 
     [Theory]
-    [InlineData("IA02")]
-    [InlineData("IA03")]
-    public void EveryHerosBigSkillEndsAndHitsTheMonstersInRange(string hero)
+    [InlineData("IA01", "UA02")]
+    [InlineData("IA03", "UA03")]
+    public void EveryHerosBigSkillEndsAndHitsTheMonstersInRange(string hero, string unitId)
     {
         Enter("MA01", hero);
         Hero unit = Battle.Instance.m_hero;
-        Assert.Equal(XUtil.IDStrToInt("UA0" + hero[3]), unit.Prop.Get<int>(UnitPropType.id));
+        Assert.Equal(XUtil.IDStrToInt(unitId), unit.Prop.Get<int>(UnitPropType.id));
         Game.Until(() => Spawner.LiveEnemyList.FindAll(m => m.IsInDamageZone()).Count >= 2 && unit.CurState == UnitState.Idle, "monsters on the field");
         Dictionary<Monster, float> hp = new Dictionary<Monster, float>();
         foreach (Monster m in Spawner.LiveEnemyList.FindAll(m => m.IsInDamageZone()))

@@ -23,10 +23,14 @@ public class LoginTests
         Game.Type("UI Root/register/name_input/name_label", "");
         Game.Tap("UI Root/register/button_ensure");
         Game.Until(() => Game.Logged("用户名、密码和昵称不能为空"), "the empty-field tip");
+        Assert.Equal("用户名、密码和昵称不能为空", Game.Find("UI Root/ErrorTipPanel/ErrorTip").GetComponent<UILabel>().text);
         Game.Type("UI Root/register/name_input/name_label", "nick");
         Game.Tap("UI Root/register/button_ensure");
         Game.Until(() => Game.Logged("用户名过短"), "the short-name tip");
         Assert.True(LoginUI.Instance.m_registerUI.activeSelf);
+        // Each tip's panel goes when its tween ends.
+        Game.Frames(45);
+        Assert.Null(GameObject.Find("UI Root/ErrorTipPanel"));
     }
 
     [Fact]
@@ -60,7 +64,7 @@ public class LoginTests
         Login.IntoGame();
         Assert.Equal(9, DataMgr.PlayerSelf.ItemList.Count);
         Assert.Equal(2000, DataMgr.PlayerSelf.Prop.Get<int>(PlayerPropType.money));
-        Assert.Equal(XUtil.IDStrToInt("UA01"), DataMgr.PlayerSelf.MyHero.unitTypeId);
+        Assert.Equal(XUtil.IDStrToInt("UA02"), DataMgr.PlayerSelf.MyHero.unitTypeId);
         Assert.True(Game.Logged("LoadUISceneAsync: MainUI"));
     }
 

@@ -78,7 +78,7 @@ public class MainTests
         Login.IntoGame();
         Game.Tap("UI Root/function_button/button_strenthen");
         Assert.True(Game.Find("UI Root/strenthen/hero").activeInHierarchy);
-        Assert.Equal("赵云", Game.Find("UI Root/strenthen/hero/label_name").GetComponent<UILabel>().text);
+        Assert.Equal("关羽", Game.Find("UI Root/strenthen/hero/label_name").GetComponent<UILabel>().text);
         int money = Get(PlayerPropType.money), sunrex = Get(PlayerPropType.sunrex);
         Game.Tap("UI Root/strenthen/hero/btn_strenthen");
         Game.Until(() => ItemOf("IA01").Prop.Get<int>(ItemPropType.experience) == 2, "the strengthened hero");
@@ -93,9 +93,9 @@ public class MainTests
         Assert.False(Game.Find("UI Root/strenthen/hero/btn_unlock").GetComponent<UIButton>().enabled);
         Game.Until(() => ItemOf("IA02").Prop.Get<int>(ItemPropType.experience) == 1, "the unlocked hero");
         Assert.Equal(money - 100 - 500, Get(PlayerPropType.money));
-        Assert.Equal("关羽解锁成功", Game.Find("UI Root/strenthen/tips_back/label_unlock").GetComponent<UILabel>().text);
+        Assert.Equal("赵云解锁成功", Game.Find("UI Root/strenthen/tips_back/label_unlock").GetComponent<UILabel>().text);
         Game.Tap("UI Root/strenthen/hero/btn_use");
-        Game.Until(() => DataMgr.PlayerSelf.MyHero.unitTypeId == Id("UA02"), "the worn hero");
+        Game.Until(() => DataMgr.PlayerSelf.MyHero.unitTypeId == Id("UA01"), "the worn hero");
 
         Game.Tap("UI Root/strenthen/hero/hero2");
         Game.Tap("UI Root/strenthen/hero/btn_unlock");
