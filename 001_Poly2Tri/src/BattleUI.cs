@@ -529,6 +529,11 @@ public class BattleUI : Singleton<BattleUI>
         // OnCalcScore must have run first, since it sets m_isFinished and m_starValue;
         // ShowScorePanel keeps that order.
         int isFinished = m_isFinished;
+        int starNum = 0;
+        for (int i = 0; i < 3; i++)
+        {
+            starNum += XUtil.HasStar(m_starValue, i) ? 1 : 0;
+        }
         int mapID = DataMgr.CurMapID;
         if (DataMgr.PlayerSelf.LevelList.ContainsKey(mapID))
         {
@@ -548,6 +553,9 @@ public class BattleUI : Singleton<BattleUI>
         TaskTriggerMgr.TriggerKillMonTo(Singleton<EnemySpawner>.Instance.DeadEnemy);
         TaskTriggerMgr.TriggerKillBossTo(Singleton<EnemySpawner>.Instance.DeadBoss);
         TaskTriggerMgr.TriggerMultiHit(Singleton<Battle>.Instance.MultiHitNum);
+        TaskTriggerMgr.TriggerGetGold(m_gold);
+        TaskTriggerMgr.TriggerGetStar(starNum);
+        TaskTriggerMgr.TriggerGetScore(m_score);
     }
 
     private void OnShowScorePanel()
@@ -814,6 +822,7 @@ public class BattleUI : Singleton<BattleUI>
         }
         Singleton<Battle>.Instance.m_hero.SpecialSkillStart();
         Singleton<TowerChangeUI>.Instance.UseHeroEnergy();
+        TaskTriggerMgr.TriggerUseBigSkill();
     }
     
     void ShowGetGold()

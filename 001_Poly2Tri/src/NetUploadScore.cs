@@ -38,6 +38,7 @@ public class NetUploadScore
                 postStream.ReadString(ref resultContent);	// 再读取返回包内容
                 JSON_UploadScoreAck retJson = JsonMapper.ToObject<JSON_UploadScoreAck>(resultContent);
                 DataMgr.PlayerSelf.Prop.Set<int>(PlayerPropType.highScore, retJson.highScore);
+                TaskTriggerMgr.TriggerHighScoreTo(retJson.highScore);
 
                 // 界面显示信息
                 if (Singleton<ScoreUI>.Instance && Singleton<ScoreUI>.Instance.gameObject.activeSelf)

@@ -60,6 +60,12 @@ public class BattleTests
         Assert.True(DataMgr.PlayerSelf.Prop.Get<int>(PlayerPropType.money) > money);
         Assert.True(BattleUI.Instance.Score > Battle.Instance.m_score);
         Assert.Equal(BattleUI.Instance.Score.ToString(), Game.Find("UI Root/scorePanel/bk/score").GetComponent<UILabel>().text);
+        // The settlement moves the gold, star and score tasks by what the battle gave.
+        int gold = BattleUI.Instance.Gold;
+        Assert.Equal(System.Math.Min(gold, 500), Task.EveryActiveDayTaskList[XUtil.IDStrToInt("TD01")].GetCurProgress());
+        Assert.Equal(System.Math.Min(gold, 1000), Task.TaskList[XUtil.IDStrToInt("TC12")].GetCurProgress());
+        Assert.Equal(System.Linq.Enumerable.Count(System.Linq.Enumerable.Range(0, 3), i => XUtil.HasStar(stars, i)), Task.TaskList[XUtil.IDStrToInt("TC11")].GetCurProgress());
+        Assert.Equal(BattleUI.Instance.Score, Task.TaskList[XUtil.IDStrToInt("TC07")].GetCurProgress());
     }
 
     /// <summary>Holds the pointer (mouse button 0) over the monster's place on the field.</summary>

@@ -28,6 +28,12 @@ public class LoginTests
         Game.Tap("UI Root/register/button_ensure");
         Game.Until(() => Game.Logged("用户名过短"), "the short-name tip");
         Assert.True(LoginUI.Instance.m_registerUI.activeSelf);
+        // Every random name passes the nickname's length rule (3 to 16).
+        for (int i = 0; i < 30; i++)
+        {
+            Game.Tap("UI Root/register/btn_random");
+            Assert.InRange(Game.Find("UI Root/register/name_input/name_label").GetComponent<UIInput>().value.Length, 3, 16);
+        }
         // Each tip's panel goes when its tween ends.
         Game.Frames(45);
         Assert.Null(GameObject.Find("UI Root/ErrorTipPanel"));

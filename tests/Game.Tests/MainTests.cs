@@ -124,6 +124,7 @@ public class MainTests
         Game.Tap("UI Root/strenthen/ballista/btn_strenthen");
         Game.Until(() => ItemOf("ID02").Prop.Get<int>(ItemPropType.experience) == 1, "the unlocked ballista");
         Assert.Equal(money - 100 - 300, Get(PlayerPropType.money));
+        Game.Until(() => Task.IsThisTaskFinished(Id("TC02")), "the purchase task");
     }
 
     [Fact]
