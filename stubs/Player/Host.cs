@@ -29,13 +29,17 @@ public static class Host
         Screens.RegisterBattle();
     }
 
-    /// <summary>Loads the first scene and runs frames of a thirtieth of a second.</summary>
+    /// <summary>Loads the first scene and runs frames of a thirtieth of a second, in real time.</summary>
     public static void Run(int frames)
     {
         EngineHost.LoadFirstScene(FirstScene);
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         for (int i = 0; i < frames && !EngineHost.QuitRequested; i++)
         {
             EngineHost.Frame(1f / 30f);
+            int ahead = (int)((i + 1) * 1000 / 30 - clock.ElapsedMilliseconds);
+            if (ahead > 0)
+                System.Threading.Thread.Sleep(ahead);
         }
     }
 
