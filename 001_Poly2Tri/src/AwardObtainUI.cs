@@ -68,7 +68,6 @@ public class AwardObtainUI : Singleton<AwardObtainUI>
         m_task = task;
         m_taskId = m_task.Prop.Get<int>(TaskPropType.id);
 
-        // The amounts come from the task config; a zero amount hides that reward.
         TaskCfgProp cfg = DataMgr.TaskCfgs.GetCfg(m_taskId);
         m_taskType = cfg.Get<int>(TaskCfgPropType.iTaskType);
 
@@ -86,6 +85,8 @@ public class AwardObtainUI : Singleton<AwardObtainUI>
         {
             m_titleLabel.text = "成长任务奖励";
         }
+
+        // The amounts come from the task config; a zero amount hides that reward.
         m_goldNum = cfg.Get<int>(TaskCfgPropType.iGiveGold);
         m_gemNum = cfg.Get<int>(TaskCfgPropType.iGiveGem);
         m_sunrexNum = cfg.Get<int>(TaskCfgPropType.iGiveSunrex);

@@ -46,6 +46,7 @@ public class NetRenameNickName : MonoBehaviour
 			PostStream readStream = new PostStream();
 			readStream.BeginRead(true, resultBytes);
 			readStream.ReadString(ref key);
+			readStream.EndRead();
 			
 			JSON_XErrorAck Result = LitJson.JsonMapper.ToObject<JSON_XErrorAck>(key);
 			if(Result.error == 0)
@@ -63,7 +64,6 @@ public class NetRenameNickName : MonoBehaviour
 			{
 				error = "修改昵称失败： " + Result.msg;
 			}
-			readStream.EndRead();
 		}
 		else
 		{

@@ -65,7 +65,7 @@ public class PostStream
     }
 
     /// <summary>
-    /// The next string; false, with value unchanged, when none is left or after EndRead.
+    /// The next string; false, with value unchanged, when none is left.
     /// </summary>
     public bool ReadString(ref string value)
     {
@@ -89,8 +89,11 @@ public class PostStream
         return true;
     }
 
+    /// <summary>
+    /// Reading holds nothing to release, so the strings after the read position stay readable:
+    /// callers end reading after the error ack and still read the reply behind it.
+    /// </summary>
     public void EndRead()
     {
-        m_readPos = m_bytes.Length;
     }
 }

@@ -113,12 +113,6 @@ namespace XHeroServer
             return level;
         }
 
-        public int Equipped(int pos)
-        {
-            ServerItem item = Items.Values.FirstOrDefault(i => i.EquipPos == pos);
-            return item == null ? 0 : item.Id;
-        }
-
         public Dictionary<string, object> FriendInfo()
         {
             ServerItem hero = Items.Values.FirstOrDefault(i => i.EquipPos == 1);

@@ -345,14 +345,12 @@ public class UIInput : MonoBehaviour
 public class UIPopupList : MonoBehaviour
 {
     public List<string> items = new List<string>();
-    public List<object> itemData = new List<object>();
     /// <summary>The data of the chosen item; the first one added is chosen until another is.</summary>
     public object data;
 
     public void AddItem(string text, object obj)
     {
         items.Add(text);
-        itemData.Add(obj);
         if (items.Count == 1)
             data = obj;
     }

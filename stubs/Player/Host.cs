@@ -43,7 +43,7 @@ public static class Host
         }
     }
 
-    /// <summary>The objects the first scene holds (see the trace of the start).</summary>
+    /// <summary>The objects the first scene holds.</summary>
     public static void BuildFirstScene()
     {
         GameObject cameraUI = new GameObject("CameraUI");

@@ -20,7 +20,6 @@ namespace UnityEngine
         public float time;
         public string stringParameter = string.Empty;
         public int intParameter;
-        public float floatParameter;
     }
 
     public sealed class AnimationClip : Object
@@ -134,8 +133,6 @@ namespace UnityEngine
                 System.Reflection.ParameterInfo[] ps = m.GetParameters();
                 if (ps.Length == 1 && ps[0].ParameterType == typeof(int))
                     arg = e.intParameter;
-                else if (ps.Length == 1 && ps[0].ParameterType == typeof(float))
-                    arg = e.floatParameter;
                 Loop.CallWithArgument(mb, e.functionName, arg);
             }
         }

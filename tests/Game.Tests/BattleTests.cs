@@ -183,12 +183,17 @@ public class BattleTests
             if (hurt && hurt.GetCurHp() > 100)
                 hurt.SetCurHp(100);
             if (!charger && (charger = Spawner.LiveEnemyList.Find(m => m.GetBuffByTypeId(Id("BD03")) != null)))
+            {
                 applied = Time.time;
+                // Healed, so that no blast ends it before its buff does.
+                charger.SetCurHp(charger.GetCurMaxHp());
+            }
             return healedAgain && charger;
         }, "the halo's heal and the charge's buff");
         Assert.Equal(Id("UB07"), charger.Prop.Get<int>(UnitPropType.id));
-        Game.Until(() => !charger || charger.GetBuffByTypeId(Id("BD03")) == null, "the buff's end");
-        Assert.True(!charger || Time.time - applied >= 2.9f);
+        Game.Until(() => charger.GetBuffByTypeId(Id("BD03")) == null, "the buff's end");
+        Assert.True(charger);
+        Assert.True(Time.time - applied >= 2.9f);
     }
 
     [Fact]

@@ -8,7 +8,8 @@ public class ConfigTests
     [Fact]
     public void DataMgrLoadsEveryTableFromTheXmlFiles()
     {
-        Assert.NotNull(Game.Server);
+        // The game started: DataMgr loaded its tables on its Awake.
+        Game.Frames(1);
         Assert.True(DataMgr.UnitCfgs.CfgProps.Count > 0 && DataMgr.SkillCfgs.CfgProps.Count > 0 && DataMgr.BuffCfgs.CfgProps.Count > 0);
         Assert.True(DataMgr.MapCfgs.CfgProps.Count > 0 && DataMgr.MapTaskCfgs.CfgProps.Count > 0 && DataMgr.TaskCfgs.CfgProps.Count > 0);
         Assert.True(DataMgr.ItemCfgs.CfgProps.Count > 0 && DataMgr.RefineCfgs.CfgProps.Count == 100 && DataMgr.CombCfgs.CfgProps.Count > 0);

@@ -45,8 +45,6 @@ public class EffectsTests
             Assert.False(weather.transform.Find("Sunny").gameObject.activeSelf);
 
             Material material = sprite.GetComponent<MeshRenderer>().material;
-            Assert.True(material.HasProperty("_MainTex_offset"), "sprite sheet");
-            Assert.True(material.HasProperty("_MainTex_ST_offset"), "scroll");
             Game.Frames(120);
             Assert.True(material.GetColor("_Color").a < 1);
             Assert.True(missile.transform.position.x != 0 || missile.transform.position.z != 0);

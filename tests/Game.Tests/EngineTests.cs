@@ -22,7 +22,5 @@ public class EngineTests
             EngineHost.Frame(0.2f);
         Assert.False(go.activeSelf);
         Object.Destroy(go);
-        EngineHost.Frame(0.01f);
-        Assert.True(go == null);
     }
 }

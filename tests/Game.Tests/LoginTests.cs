@@ -90,6 +90,7 @@ public class LoginTests
         Login.Open();
         NetVisitorLogin.VisitorLogin("device-" + System.Guid.NewGuid(), null);
         Game.Until(() => LoginUI.Instance.m_chooseSvrUI.activeSelf, "the visitor login");
+        Login.FinishedTheGuide();
         Game.Tap("UI Root/enter/button_enter");
         Game.Until(() => LoginUI.Instance.m_changeNameUI.activeSelf, "the rename panel");
         Game.Tap("UI Root/changename/btn_random");

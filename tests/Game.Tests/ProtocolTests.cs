@@ -5,7 +5,7 @@ using Xunit;
 public class ProtocolTests
 {
     [Fact]
-    public void PostStreamFramesStringsInOrderAndStopsAtTheEndTruncationOrEndRead()
+    public void PostStreamFramesStringsInOrderStopsAtTheEndOrATruncationAndReadsOnAfterEndRead()
     {
         PostStream write = new PostStream();
         write.BeginWrite(true);
@@ -27,10 +27,12 @@ public class ProtocolTests
         Assert.True(read.ReadString(ref key));
         Assert.False(read.ReadString(ref more));
 
+        // The error ack read, reading ended, and the reply behind it still read (NetRenameNickName).
         read.BeginRead(true, write.BYTES);
+        Assert.True(read.ReadString(ref key));
         read.EndRead();
-        Assert.False(read.ReadString(ref more));
-        Assert.Equal("none", more);
+        Assert.True(read.ReadString(ref more));
+        Assert.Equal("{\"名\":1}", more);
     }
 
     [Fact]
