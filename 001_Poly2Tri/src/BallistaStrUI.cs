@@ -345,6 +345,10 @@ public class BallistaStrUI : Singleton<BallistaStrUI>
     {
         Item item = null;
         DataMgr.PlayerSelf.ItemList.TryGetValue(itemID, out item);
+        if (item == null)
+        {
+            return false;
+        }
 
         // 解锁则直接显示
         int experience = item.Prop.Get<int>(ItemPropType.experience);
@@ -403,7 +407,7 @@ public class BallistaStrUI : Singleton<BallistaStrUI>
             // callback then redraws again.
             if (costGold <= 0 && costSunrex <= 0 && costGem <= 0)
             {
-                NetItemStrength.ItemStrength(itemID, 0, 0, 0, 1, null, BallistaStrUnlockCallBack);
+                NetItemStrength.ItemStrength(itemID, 0, 0, 0, 1, null, (bool ok) => { if (ok) { TaskTriggerMgr.TriggerBuyHeroOrTower(itemID); } BallistaStrCallBack(ok, true); });
             }
 
             return true;
@@ -542,7 +546,7 @@ public class BallistaStrUI : Singleton<BallistaStrUI>
 		ButtonState buttonState = m_btnStrenthen.GetComponent<ButtonState>();
 
 		// Locked and not yet unlocked: the button sends an unlock, and the unlock config prices
-		// are shown. When both conditions are false, m_state keeps its last value.
+		// are shown. When both conditions are false, the button is set to unlock mode.
 		if (isLock && experience <= 0)        // 未解锁
 		{
 			if (lblStren != null)
@@ -573,6 +577,15 @@ public class BallistaStrUI : Singleton<BallistaStrUI>
 			costGem = StrenthenCfg.GetCurUpGem(m_curItemTypeID, experienceCheck);
 
 			m_state = StrenOrUnlock.strenthen;
+		}
+		else
+		{
+			if (lblStren != null)
+			{
+				lblStren.text = strUnLock;
+			}
+
+			m_state = StrenOrUnlock.Unlock;
 		}
 
 		// 计算血量-攻击

@@ -119,6 +119,9 @@ public class MainTests
         Game.Until(() => ItemOf("IB01").Prop.Get<int>(ItemPropType.experience) == 2, "the stronger main tower");
         Assert.Equal(money - 100, Get(PlayerPropType.money));
 
+        // The third ballista needs the main tower at level 3: an unlock, not an upgrade.
+        Game.Tap("UI Root/strenthen/ballista/ballista2");
+        Assert.Equal("解锁", Game.Find("UI Root/strenthen/ballista/btn_strenthen/Label").GetComponent<UILabel>().text);
         Game.Tap("UI Root/strenthen/ballista/ballista1");
         Assert.Equal("解锁", Game.Find("UI Root/strenthen/ballista/btn_strenthen/Label").GetComponent<UILabel>().text);
         Game.Tap("UI Root/strenthen/ballista/btn_strenthen");
