@@ -18,6 +18,7 @@ public class Blood_test : MonoBehaviour
             {
                 enabled = false;
                 bool_blood = false;
+                Invoke("Reenable", 1);
             }
             else
             {
@@ -27,5 +28,11 @@ public class Blood_test : MonoBehaviour
             life = 1;
 
         }
+    }
+
+    private void Reenable()
+    {
+        enabled = true;
+        bool_blood = true;
     }
 }
