@@ -53,14 +53,14 @@ public class BuffItem : MonoBehaviour
         {
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 
-            // Every live item runs this check, so one tap can pick several items, each found by
-            // several callers.
+            // Every live item runs this check and picks only itself, so one tap can still pick
+            // several items.
             RaycastHit[] hits = Physics.RaycastAll(ray, 100, LayerMask.GetMask(
                                                         "DropItem"));
             foreach (RaycastHit hit in hits)
             {
                 BuffItem item = hit.transform.GetComponent<BuffItem>();
-                if (item != null)
+                if (item == this)
                 {
                     item.PickBuffItem( );
                 }
