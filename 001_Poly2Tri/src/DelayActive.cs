@@ -12,6 +12,7 @@ public class DelayActive : MonoBehaviour
 
 	void OnDisable()
 	{
+		CancelInvoke("SetActiveFalse");
 	}
 
 	private void SetActiveFalse()
