@@ -42,7 +42,7 @@ public class LightingEffect : MonoBehaviour
 	        int current = 0;
 	        int countMax = EnemySpawner.Instance.LiveEnemyList.Count;
 	        // Stops once no more than one live enemy lies outside the already-hit list; the hit
-	        // list can hold duplicates, so the count is approximate.
+	        // list can hold enemies that are no longer live, so the count is approximate.
 	        while (countMax - m_enemyList.Count > 1)
 	        {
 	            // Fifty rejected random picks end the chain, which bounds the search when only
@@ -60,7 +60,7 @@ public class LightingEffect : MonoBehaviour
 	            }
 	            else
 	            {
-	                if (enemy.CurState != UnitState.Dead)
+	                if (enemy.CurState != UnitState.Dead && !m_enemyList.Contains(enemy))
 	                {
 	                    m_ejectionNumber--;
 	                    m_enemyList.Add(enemy);
