@@ -24,7 +24,7 @@ public class MapTaskHpNotLower : Task
 
     public override void OnTriger(TaskTriger triger, System.Collections.Generic.List<object> args = null)
     {
-        if (triger != TaskTriger.LifeBelow)
+        if (triger != TaskTriger.LifeBelow || m_LevelTaskRe == LevelTaskRe.Task_Fail)
         { return; }
 
         m_curProgress = (int)Singleton<Battle>.Instance.GetCurHp();

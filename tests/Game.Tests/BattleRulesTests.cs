@@ -66,6 +66,12 @@ public class BattleRulesTests
         Battle.Instance.m_gameResault = Battle.GameResault.BeforeWin;
         TaskTriggerMgr.TriggerPassLevel();
         Assert.Equal(1, BattleUI.GetBattleTaskNum(true));
+        // The fort once below half its life loses the third star, healed or not.
+        Battle.Instance.SetCurHp(Battle.Instance.GetCurMaxHp() * 0.4f);
+        TaskTriggerMgr.TriggerLifeBelow();
+        Battle.Instance.SetCurHp(Battle.Instance.GetCurMaxHp());
+        TaskTriggerMgr.TriggerLifeBelow();
+        Assert.Equal(1, BattleUI.GetBattleTaskNum(true));
         Battle.Instance.m_gameResault = Battle.GameResault.BeforeLose;
         TaskTriggerMgr.TriggerPassLevel();
         Assert.Equal(0, BattleUI.GetBattleTaskNum(true));
