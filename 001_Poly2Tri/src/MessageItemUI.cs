@@ -16,6 +16,8 @@ public class MessageItemUI : MonoBehaviour
     private UILabel m_typeTxt;
     private UIAsyncImage[] m_item;
     private Transform m_btnGet;
+    private string m_defaultTypeTxt;
+    private string m_defaultBtnTxt;
     void Awake()
     {
         // Four reward slots, matching children "Item0".."Item3"; all start hidden.
@@ -30,6 +32,8 @@ public class MessageItemUI : MonoBehaviour
         m_content = transform.Find("bk/label_content").GetComponent<UILabel>();
         m_typeTxt = transform.Find("bk/label_type").GetComponent<UILabel>();
         m_btnGet = transform.Find("bk/btn_get");
+        m_defaultTypeTxt = m_typeTxt.text;
+        m_defaultBtnTxt = m_btnGet.Find("button_label").GetComponent<UILabel>().text;
 
         UIEventListener.Get(m_btnGet.gameObject).onClick += BtnGet_OnClick;
 
@@ -84,6 +88,13 @@ public class MessageItemUI : MonoBehaviour
         {
             // The sender's exp value is passed as the quality argument for the avatar frame.
             sqUi.ShowItemQuality(exp, String.Empty);
+        }
+
+        m_typeTxt.text = m_defaultTypeTxt;
+        m_btnGet.Find("button_label").GetComponent<UILabel>().text = m_defaultBtnTxt;
+        for (int i = 0; i < m_item.Length; i++)
+        {
+            m_item[i].gameObject.SetActive(false);
         }
 
         switch (m_type)
