@@ -168,7 +168,8 @@ public class Missile : MonoBehaviour
         if (m_useScope && m_hasMovedDist >= m_shotScope && this.EmmitUnit is Tower)
         {
             (this.EmmitUnit.AttackSkill as TowerSkill).MissileDamage(this, m_EmmitUnit, null);
-            Destroy(this.gameObject);
+            DestroyInstance();
+            return;
         }
 
         // test if the missile is still on screen 
