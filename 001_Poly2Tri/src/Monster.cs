@@ -614,7 +614,7 @@ public class Monster : Unit
         Monster monster = go.GetComponent<Monster>();
         if (monster)
         {
-            Destroy(monster);
+            DestroyImmediate(monster);
         }
 
         return go;
