@@ -165,6 +165,7 @@ public class SB17 : Skill
             if (m_isInSkillTime)
             {
                 RestHero();
+                m_isInSkillTime = false;
             }
             return;
         }
