@@ -217,6 +217,9 @@ public class MoveComp
 			while(m_akMoveWay.Count > 0 && fTempDeltaTime > 0.0f) {
 				if(m_akMoveWay[0].UpdateMove(ref fTempDeltaTime) == false) {
 					m_akMoveWay.RemoveAt(0);
+					if(m_akMoveWay.Count > 0) {
+						kLookAtTargetPos = m_akMoveWay[0].GetFirstLookPathNode();
+					}
 				}
 			}
 
