@@ -69,5 +69,13 @@ public class NetWearItem
         }
         
         XUtil.ShowErrorTip(retErrorMsg);
+
+        if (!string.IsNullOrEmpty(retErrorMsg) && ms_callBack != null)
+        {
+            // 回调，传回穿戴失败
+            NetWearCallBack callBack = ms_callBack;
+            ms_callBack = null;
+            callBack(false);
+        }
     }
 }
