@@ -55,5 +55,6 @@ public class PostEffectMgr : Singleton<PostEffectMgr>
             Destroy(del);
 
         Destroy(del);
+        effect.Remove(sTypeName);
     }
 }
