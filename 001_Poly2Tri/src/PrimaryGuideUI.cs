@@ -1003,6 +1003,8 @@ public class PrimaryGuideUI : Singleton<PrimaryGuideUI>
 			Singleton<Battle>.Instance.m_gameState == Battle.GameState.End)
 		{
 			FinishRotateToFight();
+			m_guideUpdateFuction = null;
+			return;
 		}
 
 		// The swipe hint ends once the button has been held for over 2 seconds in a row; a release
