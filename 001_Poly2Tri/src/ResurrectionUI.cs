@@ -17,6 +17,8 @@ public class ResurrectionUI : Singleton<ResurrectionUI>
     private float m_maxTime;
     //复活剩余时间
     private float m_resurrectTime;
+    //上一帧的真实时间
+    private float m_lastFrameTime;
 
     private bool m_isShowUI;
 
@@ -52,6 +54,7 @@ public class ResurrectionUI : Singleton<ResurrectionUI>
         m_reliving = false;
         m_maxTime = timeToNeed;
         m_resurrectTime = timeToNeed;
+        m_lastFrameTime = Time.realtimeSinceStartup;
         m_isShowUI = true;
         m_guankaTrans.gameObject.SetActive(true);
         m_zenTrans.gameObject.SetActive(false);
@@ -81,6 +84,7 @@ public class ResurrectionUI : Singleton<ResurrectionUI>
         m_reliving = false;
         m_maxTime = timeToNeed;
         m_resurrectTime = timeToNeed;
+        m_lastFrameTime = Time.realtimeSinceStartup;
         m_isShowUI = true;
         m_guankaTrans.gameObject.SetActive(false);
         m_zenTrans.gameObject.SetActive(true);
@@ -112,12 +116,14 @@ public class ResurrectionUI : Singleton<ResurrectionUI>
 
     private void OnUpdateTime()
     {
+        float frameTime = Time.realtimeSinceStartup - m_lastFrameTime;
+        m_lastFrameTime = Time.realtimeSinceStartup;
         // The countdown stops while a revive request is pending.
         if (m_isShowUI && !m_reliving)
         {
-            // Uses fixedDeltaTime although this runs in Update, so the countdown follows the frame
-            // count rather than real time.
-            m_resurrectTime -= Time.fixedDeltaTime;
+            // The battle is paused (time scale 0) while the panel shows, so the countdown follows
+            // the real time between frames.
+            m_resurrectTime -= frameTime;
             // The bar goes from 1 to 0. With 10 seconds total and 4 left, it shows 0.4.
             m_timeAmount.fillAmount = m_resurrectTime / m_maxTime;
             if (m_resurrectTime <= 0)
@@ -132,7 +138,7 @@ public class ResurrectionUI : Singleton<ResurrectionUI>
     {
         ButtonState.SetButtonState(m_fuhuoBtn, false, true);
         // The revive count is spent and the button disabled before the server answers; a failed
-        // reply only resumes the countdown.
+        // reply restores both and resumes the countdown.
         Singleton<Battle>.Instance.ReliveCount--;
         int costGem = 20;
         m_reliving = true;
@@ -152,6 +158,8 @@ public class ResurrectionUI : Singleton<ResurrectionUI>
         }
         else
         {
+            Singleton<Battle>.Instance.ReliveCount++;
+            ButtonState.SetButtonState(m_fuhuoBtn, true, true);
             m_reliving = false;
         }
     }

@@ -251,4 +251,16 @@ public class BattleTests
         Game.Tap("UI Root/stopPanel/bk/btn_yes");
         Game.Until(() => SceneMgr.IsLoadingDone && MainUI.Instance != null, "the main screen");
     }
+
+    [Fact]
+    public void AnUnansweredReviveOfferLapsesAfterItsFiveSecondsAndTheLevelIsLost()
+    {
+        Enter("MA02");
+        Game.Until(() => Battle.Instance.m_gameState == Battle.GameState.Running, "the running battle");
+        Battle.Instance.SetCurHp(0);
+        Game.Until(() => Game.Find("UI Root/resurrection").activeSelf, "the revive offer");
+        Game.Frames(160);
+        Assert.False(Game.Find("UI Root/resurrection").activeSelf);
+        Assert.NotEqual(Battle.GameResault.NoEnd, Battle.Instance.m_gameResault);
+    }
 }
