@@ -32,6 +32,7 @@ public class SB07 : Skill
 		if (m_unit.GetComponent<Animation>() && m_unit.GetComponent<Animation>()[m_spellAnimName])
 		{
 			m_unit.CurState = UnitState.Spell;
+			m_spell01Time = 1f;
 			m_unit.PlayUnitAnimation(m_spellAnimName, WrapMode.Once);
 		}
 		else

@@ -94,19 +94,28 @@ public class BattleRulesTests
         Monster charger = null;
         Game.Until(() => (charger = Spawner.LiveEnemyList.Find(m => m.Prop.Get<int>(UnitPropType.id) == Id("UB07") && m.IsInDamageZone())) != null, "the charger in range");
         charger.SetCurHp(100);
-        // Each charge puts its speed buff (3 s) on the charger; the next comes once the 10 s
-        // cooldown is over.
+        // Each charge moves the charger and then puts its speed buff (3 s) on it; the next comes
+        // once the 10 s cooldown is over.
         List<float> charges = new List<float>();
         bool buffed = false;
+        Vector3 start = Vector3.zero, end = Vector3.zero;
         Game.Until(() =>
         {
+            if (charger.CurState == UnitState.Spell && start == Vector3.zero)
+                start = charger.transform.position;
             bool now = charger.GetBuffByTypeId(Id("BD03")) != null;
             if (now && !buffed)
+            {
                 charges.Add(Time.time);
+                if (charges.Count == 1)
+                    end = charger.transform.position;
+            }
             buffed = now;
             return charges.Count == 2;
         }, "two charges");
         Assert.InRange(charges[1] - charges[0], 9.9f, 10.5f);
+        // The first charge ran its 5 units before its buff came.
+        Assert.InRange(Vector3.Distance(start, end), 4.5f, 5f);
         Assert.True(charger.GetSkillByIdx(1).IsInCD);
     }
 
