@@ -192,6 +192,11 @@ public class TowerChangeUI : Singleton<TowerChangeUI>
 			XUtil.ShowErrorTip("TowerClick itemProp null!");
 			return;
 		}
+		// A backup tower can only be swapped in with a full tower energy bar.
+		if (go.transform != m_towerList[0] && m_towerSprite.fillAmount < 1)
+		{
+			return;
+		}
 		// The weapon swap must succeed before any energy is spent or any icon moves.
 		if (!ChangeToAnatherWeapon(itemTypeId))
 		{
