@@ -72,6 +72,8 @@ public class TaskItem : MonoBehaviour {
         // rewardType is the next free slot index. The < 4 guard keeps it inside m_reward.
         int rewardType = 0;
         ShowQualityUI qualityUI = null;
+        for (int idx = 0; idx < 4; ++idx)
+            m_reward[idx].gameObject.SetActive(false);
         if (iReward1 != 0 && rewardType < 4)
         {
             m_reward[rewardType].texName = "NE01";
