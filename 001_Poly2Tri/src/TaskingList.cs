@@ -74,7 +74,7 @@ public class TaskingList : MonoBehaviour {
 
 	/// <summary>
 	/// The tab buttons are set with false on the active tab and true on the other one. Rows are
-	/// reused by position, and extra rows from a longer earlier list are not removed here.
+	/// reused by position, and extra rows from a longer earlier list are removed here.
 	/// </summary>
 	public void ShowEveryDayTask() 
 	{
@@ -90,6 +90,7 @@ public class TaskingList : MonoBehaviour {
 			AddGridChild(0, i, kvp.Value);
             i++;
 		}
+		DeleteUnnecessaryChild(i);
 	}
 	
 	public void OnClearAchieveChild()
@@ -148,6 +149,7 @@ public class TaskingList : MonoBehaviour {
             // i counts only the rows actually shown, so the visible rows stay contiguous.
             i++;
 		}
+		DeleteUnnecessaryChild(i);
 	}
 	
 	public void DeleteGridChild()
@@ -208,8 +210,17 @@ public class TaskingList : MonoBehaviour {
 		}
 	}
 	
+	/// <summary>
+	/// Removes the shown grid's rows from index num upward, keeping the first num rows.
+	/// </summary>
 	public void DeleteUnnecessaryChild(int num)
 	{
-	
+		Transform grid = m_panelAchieve.gameObject.activeSelf ? m_achieveGrid : m_everyDayGrid;
+		while (grid.childCount > num)
+		{
+			Transform extra = grid.GetChild(num);
+			extra.parent = null;
+			Destroy(extra.gameObject);
+		}
 	}
 }
