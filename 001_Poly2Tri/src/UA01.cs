@@ -110,9 +110,8 @@ public class UA01 : Hero
             if (find_distance > min_distance)
             {
                 TargetUnit = nearestEnemy;
-                // The add is not paired with a remove, so each new target can add another copy of
-                // Fight.
-                UnitActions += this.Fight;
+                // AddFightToArray removes Fight before adding it, so only one copy stays subscribed.
+                AddFightToArray();
             }
             else
             {
