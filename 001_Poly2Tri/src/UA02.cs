@@ -88,7 +88,7 @@ public class UA02 : Hero {
                 TargetUnit = minMonster;
                 // Delegate += adds a second copy if Fight is already present; AddFightToArray
                 // removes first to keep exactly one.
-                UnitActions += this.Fight;
+                AddFightToArray();
             }
             else {
                 UnitActions -= this.Fight;
