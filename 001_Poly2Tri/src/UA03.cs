@@ -73,7 +73,7 @@ public class UA03 : Hero
             }
             if (distance > minDistance) {
                 TargetUnit = minMonster;
-                UnitActions += this.Fight;
+                AddFightToArray();
             }
             else {
                 UnitActions -= this.Fight;
@@ -227,9 +227,9 @@ public class UA03 : Hero
                 PlayUnitAnimation("spell_01_end", WrapMode.ClampForever, false);
             }
             else {
-                // Without an end clip no spell_01_end event occurs, so in this path no area damage
-                // is dealt and the battle is not resumed here.
-                OnSpellEnd();
+                // Without an end clip no spell_01_end event occurs, so the end handling is run here
+                // directly to deal the area damage and resume the battle.
+                OnSpellAnimationEvent("spell_01_end");
             }
 
         }
