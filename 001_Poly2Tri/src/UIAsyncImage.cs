@@ -90,10 +90,12 @@ public class UIAsyncImage : UIWidget
 
 		if(material != null)
 		{
+			Material oldMat = mDynamicMat;
 			Material mat = new Material(mShader);
 			mat.hideFlags = HideFlags.HideAndDontSave;
 			mat.mainTexture = mainTexture;
 			material = mat;
+			NGUITools.Destroy(oldMat);
 		}
 	}
 
