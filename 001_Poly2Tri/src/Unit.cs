@@ -1206,8 +1206,13 @@ public abstract class Unit : MonoBehaviour
         {
             attrs.MergeUnitAttr(buff.AttrHolder);
         }
-        // Only attributes some buff touches are recomputed. When the last buff affecting a stat
-        // expires, cur keeps the buffed value.
+        // Buffed stats start from their original values; attributes some buff touches are then
+        // recomputed.
+        Prop.Set<float>(UnitPropType.curMaxHp, Prop.Get<float>(UnitPropType.orgMaxHp));
+        SetCurMaxHp(Prop.Get<float>(UnitPropType.curMaxHp));
+        Prop.Set<float>(UnitPropType.curAttackNum, Prop.Get<float>(UnitPropType.orgAttackNum));
+        Prop.Set<float>(UnitPropType.curAttackSpeed, Prop.Get<float>(UnitPropType.orgAttackSpeed));
+        Prop.Set<float>(UnitPropType.curMoveSpeed, Prop.Get<float>(UnitPropType.orgMoveSpeed));
         foreach (KeyValuePair<UnitAttrType, UnitAttr> pair in attrs.UnitAttrs)
         {
             UnitAttrType attrType = pair.Key;
@@ -1296,6 +1301,7 @@ public abstract class Unit : MonoBehaviour
 				{
 					//过了指定事件点时的回调
 					onEvent(clipName);
+					onEvent = null;
 				}
 				
 				//播放完成后的逻辑
@@ -1349,9 +1355,8 @@ public abstract class Unit : MonoBehaviour
 			{
 				//播放完成后的回调
 				Debug.LogWarning("onComplete will not be called when you set \"ignoreTimeScale\" to true. Use Unity's animation handler instead!)");
-				// Plays the clip only when onComplete is set; without one, nothing plays at all.
-				animation.Play(clipName);
 			}
+			animation.Play(clipName);
 		}
 	}
 	
