@@ -570,7 +570,7 @@ public class Player
 
 	/// <summary>
 	/// Equipped items go first. Each later pass appends the remaining item with the highest
-	/// experience that is above zero.
+	/// experience.
 	/// </summary>
 	public static void SortItemList()
 	{
@@ -602,7 +602,7 @@ public class Player
 				if(metmpitem != null) continue;
 				
 				int ItemExp = item.Value.Prop.Get<int>(ItemPropType.experience);
-				if(ItemExp > BegItemExp)
+				if(BegItem == null || ItemExp > BegItemExp)
 				{
 					BegItemExp = ItemExp;
 					BegItemKey = item.Key;
