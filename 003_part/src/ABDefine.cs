@@ -33,6 +33,11 @@ public static class ABDefine
 		    return ResourceGroup.ResourceGroupAudio;
 	    }
 
+	    else if (szResPath.Contains("texture") || szResPath.Contains("Texture"))
+	    {
+		    return ResourceGroup.ResourceGroupTex;
+	    }
+
 	    else if (szResPath.Contains("text") ||  szResPath.Contains("Text"))
 	    {
 		    return ResourceGroup.ResourceGroupText;
@@ -133,7 +138,7 @@ public static class ABDefine
 	    }
 	    if (szResPath.StartsWith("dep/tex/"))
 	    {
-		    return WWWAssetType.WWWAssetType_Text;
+		    return WWWAssetType.WWWAssetType_Asset;
 	    }
 	    if (szResPath.StartsWith("dep/audio/"))
 	    {
