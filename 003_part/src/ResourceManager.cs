@@ -103,42 +103,42 @@ public class ResourceManager : MonoBehaviour
     #region Scene资源加载
     public WWWLoader AsyncLoadScene(string resName, AsyncLoadCompleteHandler onAsyncLoadComplete = null, object context = null)
     {
-        return AsyncLoadFromABResName(resName, ResourceGroup.ResourceGroupScene, onAsyncLoadComplete, null);
+        return AsyncLoadFromABResName(resName, ResourceGroup.ResourceGroupScene, onAsyncLoadComplete, context);
     }
     #endregion
 
     #region Character资源加载
     public WWWLoader AsyncLoadCharacter(string resName, AsyncLoadCompleteHandler onAsyncLoadComplete = null, object context = null)
     {
-        return AsyncLoadFromABResName(resName, ResourceGroup.ResourceGroupCharacter, onAsyncLoadComplete, null);
+        return AsyncLoadFromABResName(resName, ResourceGroup.ResourceGroupCharacter, onAsyncLoadComplete, context);
     }
     #endregion
 
     #region GUI资源加载
     public WWWLoader AsyncLoadGUI(string resName, AsyncLoadCompleteHandler onAsyncLoadComplete = null, object context = null)
     {
-        return AsyncLoadFromABResName(resName, ResourceGroup.ResourceGroupGUI, onAsyncLoadComplete, null);
+        return AsyncLoadFromABResName(resName, ResourceGroup.ResourceGroupGUI, onAsyncLoadComplete, context);
     }
     #endregion
 
     #region Audio资源加载
     public WWWLoader AsyncLoadAudio(string resName, AsyncLoadCompleteHandler onAsyncLoadComplete = null, object context = null)
     {
-        return AsyncLoadFromResNameWithSuffix(resName, ResourceGroup.ResourceGroupAudio, onAsyncLoadComplete, null);
+        return AsyncLoadFromResNameWithSuffix(resName, ResourceGroup.ResourceGroupAudio, onAsyncLoadComplete, context);
     }
     #endregion
 
     #region Effect资源加载    
     public WWWLoader AsyncLoadEffect(string resName, AsyncLoadCompleteHandler onAsyncLoadComplete = null, object context = null)
     {
-        return AsyncLoadFromABResName(resName, ResourceGroup.ResourceGroupEffect, onAsyncLoadComplete, null);
+        return AsyncLoadFromABResName(resName, ResourceGroup.ResourceGroupEffect, onAsyncLoadComplete, context);
     }
     #endregion
 
     #region Tex资源加载
     public WWWLoader AsyncLoadTex(string resName, AsyncLoadCompleteHandler onAsyncLoadComplete = null, object context = null)
     {
-        return AsyncLoadFromABResName(resName, ResourceGroup.ResourceGroupTex, onAsyncLoadComplete, null);        
+        return AsyncLoadFromABResName(resName, ResourceGroup.ResourceGroupTex, onAsyncLoadComplete, context);        
     }
     #endregion
 
