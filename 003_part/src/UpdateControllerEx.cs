@@ -404,13 +404,25 @@ public class UpdateControllerEx : MonoBehaviour
                
                if(!bConnectFail)
                {
-                   iDownloadposition = pkStream.Read(byDownloadContent, 0, 64 * 1024);
+                   try
+                   {
+                       iDownloadposition = pkStream.Read(byDownloadContent, 0, 64 * 1024);
+                   }
+                   catch (Exception)
+                   {
+                       iDownloadposition = 0;
+                   }
                }
                else
                {
                    if(GetUrl(szServerAppPath))
                    {
                         bIsContinue = true;
+                        if(pkStream != null)
+                        {
+                            pkStream.Close();
+                        }
+                        pkHttpWebResponse.Close();
                         StartCoroutine(HttpDownload());
                         break;
                    }
@@ -454,6 +466,14 @@ public class UpdateControllerEx : MonoBehaviour
                 yield return 0;
 
             }
+            if(pkStream != null)
+            {
+                pkStream.Close();
+            }
+        }
+        if(pkHttpWebResponse != null)
+        {
+            pkHttpWebResponse.Close();
         }
         if(!bIsContinue && iToltalSize <= iupdateposition)
         {
