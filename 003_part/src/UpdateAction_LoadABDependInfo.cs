@@ -78,9 +78,9 @@ public class UpdateAction_LoadABDependInfo : UpdateAction
             }
             else
             {
-                // A failed dependency load ends the update with the OK code, so the chain finishes
-                // without reporting an error.
-                OnUpdateEnd(UpdateError.UpdateError_OK);
+                // A failed dependency load ends the update with the local list error, so the
+                // chain reports it.
+                OnUpdateEnd(UpdateError.UpdateError_ReadStreamingFileList);
             }
             // Passes false, so the loader is released while loaded bundle content is not unloaded.
             ResourceManager.Instance.UnloadWWWLoader(kWWWLoader, false);

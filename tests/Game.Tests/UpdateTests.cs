@@ -54,4 +54,30 @@ public class UpdateTests
             ResourceManager.Instance.kLocalDependInfoDict = oldDepends;
         }
     }
+
+    [Fact]
+    public void AMissingDependencyListEndsTheUpdateWithAnError()
+    {
+        // The list names the dependency file as downloaded, but the writable folder holds none.
+        ABDataInfoDict oldList = UpdateControllerEx.instance.mLocalDataListInfo;
+        ABDataInfoDict oldResList = ResourceManager.Instance.kLocalDataListInfo;
+        ABDependInfoDict oldDepends = ResourceManager.Instance.kLocalDependInfoDict;
+        ABDataInfoDict list = new ABDataInfoDict();
+        list.mkDictABDataInfo[UpdateFileName.DependName] = new ABDataInfo();
+        UpdateControllerEx.instance.mLocalDataListInfo = list;
+        try
+        {
+            UpdateError result = UpdateError.UpdateError_OK;
+            bool ended = false;
+            UpdateControllerEx.instance.LoadABDependDict(e => { result = e; ended = true; });
+            Game.Until(() => ended, "the update's end");
+            Assert.Equal(UpdateError.UpdateError_ReadStreamingFileList, result);
+        }
+        finally
+        {
+            UpdateControllerEx.instance.mLocalDataListInfo = oldList;
+            ResourceManager.Instance.kLocalDataListInfo = oldResList;
+            ResourceManager.Instance.kLocalDependInfoDict = oldDepends;
+        }
+    }
 }
